@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace DupeTrooper
+{
+	/// <summary>
+	/// App
+	/// </summary>
+	public sealed partial class App : Application
+	{
+	}
+}

@@ -1,0 +1,162 @@
+/*
+ * Restores a saved duplicate-search session into the window and refreshes the progress display
+ * during a search. The loader first clears the window's collections. It then reads one text file
+ * in strict sequence: index header, media entries, file records, a progress count, filter texts,
+ * folders, slider values, licensed-only options and extensions. Each list ends at a marker line or
+ * at end of stream, and any failure clears the collections again and shows an error. Recalculate
+ * derives progress from the start index and averages recent time estimates for the remaining-time
+ * label. A string extension keeps only letters, digits, hyphens and underscores.
+ */
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Windows;
+using Analysis;
+using Licensing;
+
+namespace DupeTrooper {
+    public sealed partial class Window1 : Window, INotifyPropertyChanged {
+        private sealed partial class RangeContext {
+            /// <summary>
+            /// Progress is the maximum minus the triangular number of unstarted entries. For
+            /// example, with 10 entries, StartIndex 4 and Maximum 55, remaining is 6, 6*7/2 is 21,
+            /// and PageIndex becomes 34.
+            /// </summary>
+            public void Recalculate() {
+                Window1 owner = Source.owner;
+                long remaining = owner.entriesById.Count - StartIndex;
+                PageIndex = Convert.ToInt64(owner.progressBar.Maximum - Convert.ToSingle(remaining * (remaining + 1L)) / 2f);
+                owner.progressBar.Value = PageIndex;
+                owner.elapsedLabel2.Content = owner.FormatElapsed(DateTime.Now - owner.searchStartTime);
+
+                // Estimates remaining seconds as the work left divided by the work done since
+                // elapsedTicks, scaled by Source.pageIndex over 1000.
+                var lastSpan = new TimeSpan(0, 0, 0, Convert.ToInt32((owner.progressBar.Maximum - PageIndex) / (PageIndex - owner.elapsedTicks) * (Source.pageIndex / 1000)));
+                owner.timings.Add(lastSpan);
+                // Only the 15 newest estimates are kept, so the average follows recent speed.
+                if (owner.timings.Count > 15) {
+                    owner.timings.RemoveAt(0);
+                }
+
+                TimeSpan total = new TimeSpan();
+                foreach (TimeSpan span in owner.timings) {
+                    total = total + span;
+                }
+                // Sums the window, subtracts the count squared over two, divides by the count and
+                // truncates to whole seconds.
+                owner.etaLabel.Content = owner.FormatElapsed(new TimeSpan(0, 0, Convert.ToInt32((total.TotalSeconds - Math.Pow(owner.timings.Count, 2d) / 2d) / owner.timings.Count)));
+            }
+        }
+
+        private sealed class FileLoader {
+            public Window1 Owner;
+            public string FilePath;
+
+            public void LoadData() {
+                try {
+                    Owner.aboutTab.IsSelected = false;
+                    // Starting from empty collections keeps entries from an earlier session out of
+                    // the loaded one.
+                    ResetCollections();
+
+                    int progress;
+                    using (var stream = new FileStream(FilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    using (var reader = new StreamReader(stream)) {
+                        Owner.fileIndex = new FileIndex();
+                        Owner.fileIndex.ReadHeader(reader);
+
+                        string line;
+                        // Each section loop stops at its marker line or at end of stream, so a
+                        // truncated file ends the section instead of failing inside it.
+                        while ((line = reader.ReadLine()) != EmbeddedStringTable.ReadString(3987) && line != null) {
+                            var entry = new MediaFileEntry(line, Owner.fileIndex);
+                            // Dictionary.Add throws on a repeated key, which reaches the catch
+                            // below and discards the whole load.
+                            Owner.entriesById.Add(entry.EntryId, entry);
+                            Owner.childIdsByParent.Add(entry.FileSize, entry.EntryId);
+                        }
+
+                        while ((line = reader.ReadLine()) != EmbeddedStringTable.ReadString(4016) && line != null) {
+                            var record = new FileRecord(line);
+                            Owner.Items.Add(record);
+                            Owner.filesBySize.Add(record.Size, record);
+                            Owner.filesBySize.Add(record.Timestamp, record);
+                        }
+
+                        // These single-value lines must come in exactly this order; a non-numeric
+                        // line makes Convert throw and aborts the load.
+                        progress = Convert.ToInt32(reader.ReadLine());
+                        Owner.folderFilter.Text = reader.ReadLine();
+                        Owner.excludeWordsTextBox.Text = reader.ReadLine();
+                        Owner.fileTextBox.Text = reader.ReadLine();
+
+                        Owner.dirsListBox.Items.Clear();
+                        while ((line = reader.ReadLine()) != EmbeddedStringTable.ReadString(4047) && line != null) {
+                            Owner.dirsListBox.Items.Add(line);
+                        }
+
+                        Owner.matchSlider.Value = Convert.ToInt32(reader.ReadLine());
+                        Owner.levelSlider.Value = Convert.ToInt32(reader.ReadLine());
+
+                        var verification = new Verification(Owner);
+                        var features = new string[] { EmbeddedStringTable.ReadString(4237) };
+                        // The six option lines are read only when the license check passes for the
+                        // listed feature.
+                        if (verification.IsLicensed(features)) {
+                            Owner.caseSensitiveCheckBox.IsChecked = Convert.ToBoolean(reader.ReadLine());
+                            Owner.ignoreCase.IsChecked = Convert.ToBoolean(reader.ReadLine());
+                            Owner.includeSubfolders.IsChecked = Convert.ToBoolean(reader.ReadLine());
+                            Owner.hiddenCheckBox.IsChecked = Convert.ToBoolean(reader.ReadLine());
+                            Owner.systemCheckBox.IsChecked = Convert.ToBoolean(reader.ReadLine());
+                            Owner.sortComboBox.SelectedIndex = Convert.ToInt32(reader.ReadLine());
+                        }
+
+                        Owner.extensionsListBox.Items.Clear();
+                        while ((line = reader.ReadLine()) != EmbeddedStringTable.ReadString(4098) && line != null) {
+                            Owner.extensionsListBox.Items.Add(line);
+                        }
+                    }
+
+                    Owner.advancedTab.IsSelected = false;
+                    // Progress is reported only after the stream is closed and every section has
+                    // been read.
+                    Owner.ReportProgress(progress);
+                } catch {
+                    // Drops any partly filled collections before the error is shown.
+                    ResetCollections();
+                    MessageBox.Show(EmbeddedStringTable.ReadString(7110), EmbeddedStringTable.ReadString(1173), MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+            }
+
+            private void ResetCollections() {
+                Owner.fileEntries = new List<FileRecord>();
+                Owner.filesBySize = new Dictionary<long, FileRecord>();
+                Owner.knownPairs = new Dictionary<long, FileRecord>();
+                Owner.entriesById = new Dictionary<int, MediaFileEntry>();
+                Owner.childIdsByParent = new Dictionary<long, int>();
+                Owner.Items = new List<FileRecord>();
+            }
+        }
+    }
+}
+namespace Analysis {
+    internal static class StringFilters {
+        /// <summary>
+        /// Builds a new string one kept character at a time, so "my file-1.mp3" becomes
+        /// "myfile-1mp3". An empty input returns empty, and a null input throws on its Length.
+        /// </summary>
+        internal static string KeepSafeCharacters(this string text) {
+            string result = "";
+            int index = 0;
+            while (index < text.Length) {
+                char character = text[index];
+                if (char.IsLetterOrDigit(character) || (character == '-' || character == '_')) {
+                    result += character;
+                }
+                index++;
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,143 @@
+namespace DupeTrooper {
+    public sealed partial class Window1 : System.Windows.Window, System.ComponentModel.INotifyPropertyChanged {
+
+        private void button14_Unchecked(object sender, System.Windows.RoutedEventArgs e) {
+        System.Nullable<bool> firstChecked = FirstToggle.IsChecked;
+        if (!firstChecked.GetValueOrDefault()) {
+            System.Nullable<bool> lastChecked = LastToggle.IsChecked;
+            if (!lastChecked.GetValueOrDefault()) {
+                anchorFileId = new System.Nullable<long>();
+                Items = pendingFiles;
+                pendingFiles = null;
+                selectedIndex = pendingGroupIndex;
+                PositionSlider.Maximum = System.Linq.Enumerable.Count(Items) - 1;
+                PositionSlider.Minimum = 0d;
+                OnThresholdChanged(PositionSlider.Maximum - selectedIndex);
+                UpdateImages();
+            }
+        }
+    }
+        
+        private void UpdateImages() {
+        if (FirstToggle.IsEnabled) {
+            System.Nullable<bool> firstChecked = FirstToggle.IsChecked;
+            if (firstChecked.GetValueOrDefault()) {
+                leftImage.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(Analysis.EmbeddedStringTable.ReadString(5027), System.UriKind.Relative));
+            }
+            else {
+                leftImage.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(Analysis.EmbeddedStringTable.ReadString(5136), System.UriKind.Relative));
+            }
+        } else {
+            leftImage.Source = null;
+        }
+        if (LastToggle.IsEnabled) {
+            System.Nullable<bool> lastChecked = LastToggle.IsChecked;
+            if (lastChecked.GetValueOrDefault()) {
+                iconImage.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(Analysis.EmbeddedStringTable.ReadString(5027), System.UriKind.Relative));
+            }
+            else {
+                iconImage.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(Analysis.EmbeddedStringTable.ReadString(5136), System.UriKind.Relative));
+            }
+        } else {
+            iconImage.Source = null;
+        }
+    }
+        
+        private void FullOrMP3_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e) {
+        if (Items != null) {
+            Analysis.FileRecord record = Items[selectedIndex];
+            Analysis.MediaFileEntry firstEntry = entriesById[record.Size];
+            Analysis.MediaFileEntry secondEntry = entriesById[record.Timestamp];
+            firstNameLabel.Content = encodingComboBox.SelectedIndex == 1 ? firstEntry.FullKey() : firstEntry.Tags;
+            rightInfoLabel.Content = actionModeBox.SelectedIndex == 1 ? secondEntry.FullKey() : secondEntry.Tags;
+        }
+    }
+        
+        private void dirList_KeyDown(object sender, System.Windows.Input.KeyEventArgs e) {
+        if (e.Key == System.Windows.Input.Key.Back || e.Key == System.Windows.Input.Key.Delete) {
+            Analysis.SingletonHolder107.Invoke(this, this, null);
+        }
+    }
+        
+        private void filtersList_KeyDown(object sender, System.Windows.Input.KeyEventArgs e) {
+        if (e.Key == System.Windows.Input.Key.Back || e.Key == System.Windows.Input.Key.Delete) {
+            Analysis.InstanceHolderTwentyEight.Invoke(this, this, null);
+        }
+    }
+        
+        private void button16_Click(object sender, System.Windows.RoutedEventArgs e) {
+        int firstRuleSide = -1;
+        int secondRuleSide = -1;
+        if (firstInfoLabel.Content.ToString() == Analysis.EmbeddedStringTable.ReadString(5268)) {
+            secondRuleSide = 0;
+        }
+        if (rightFileLabel.Content.ToString() == Analysis.EmbeddedStringTable.ReadString(5268)) {
+            secondRuleSide = 1;
+        }
+        if (firstInfoLabel.Content.ToString() == Analysis.EmbeddedStringTable.ReadString(5283)) {
+            firstRuleSide = 0;
+        }
+        if (rightFileLabel.Content.ToString() == Analysis.EmbeddedStringTable.ReadString(5283)) {
+            firstRuleSide = 1;
+        }
+        int action = actionCombo.SelectedIndex;
+        if (action < 0 || action > 11) {
+            return;
+        }
+        int group = action / 4;
+        int side = (action / 2) % 2 == 0 ? firstRuleSide : secondRuleSide;
+        int primarySide = action % 2;
+        int secondarySide = 1 - primarySide;
+        System.Windows.Controls.Button primaryButton;
+        System.Windows.Controls.Button secondaryButton;
+        if (group == 0) {
+            primaryButton = deleteLeftButton;
+            secondaryButton = clearLogButton;
+        }
+        else if (group == 1) {
+            primaryButton = compareButton;
+            secondaryButton = compareLinkedButton;
+        }
+        else {
+            primaryButton = copyButton;
+            secondaryButton = archiveOptionButton;
+        }
+        if (side == primarySide && primaryButton.IsEnabled) {
+            if (group == 0) {
+                Analysis.InstanceHolder46.Invoke(this, null, null);
+            }
+            else if (group == 1) {
+                Analysis.DeleteFirstAction.Invoke(this, null, null);
+            }
+            else {
+                Analysis.SingletonHolder122.Invoke(this, null, null);
+            }
+            return;
+        }
+        if (side == secondarySide && secondaryButton.IsEnabled) {
+            if (group == 0) {
+                Analysis.SingletonHolder098.Invoke(this, null, null);
+            }
+            else if (group == 1) {
+                Analysis.InstanceHolder118.Invoke(this, null, null);
+            }
+            else {
+                Analysis.DialogLauncher.Invoke(this, null, null);
+            }
+            return;
+        }
+        System.Windows.MessageBoxResult result = System.Windows.MessageBox.Show(Analysis.EmbeddedStringTable.ReadString(5294));
+    }
+        
+        private void AdvancedTab_GotFocus(object sender, System.Windows.RoutedEventArgs e) {
+        if (!advancedTabChecked) {
+            Licensing.Verification verification = Analysis.SingletonHolder144.Invoke(this);
+            if (!Analysis.InstanceHolderFortyFive.Invoke(verification, new string[] {
+                Analysis.EmbeddedStringTable.ReadString(4237)})) {
+                System.Windows.MessageBoxResult result = System.Windows.MessageBox.Show(Analysis.EmbeddedStringTable.ReadString(5323), Analysis.EmbeddedStringTable.ReadString(5595));
+            }
+        }
+        advancedTabChecked = true;
+    }
+    }
+}
