@@ -40,11 +40,11 @@ namespace Analysis
 
         internal System.String Serialize()
         {
-            // Flags are written as '1' or '0' in the same order the parsing constructor reads
-            // them.
+            // A set flag is written as the text the parsing constructor compares with, and a clear
+            // one as '0', in the same order the parsing constructor reads them.
             return (Size.ToString() + '|' + Timestamp.ToString() + '|' + Ratio.ToString()
-                + '|' + ((IsArchived)?('1'):('0')) + '|' + ((IsHidden)?('1'):('0')) + '|' + Name
-                + '|' + ((IsLinked)?('1'):('0')));
+                + '|' + ((IsArchived)?(EmbeddedStringTable.ReadString(1105)):("0")) + '|' + ((IsHidden)?(EmbeddedStringTable.ReadString(1105)):("0")) + '|' + Name
+                + '|' + ((IsLinked)?(EmbeddedStringTable.ReadString(1105)):("0")));
         }
 
         internal void Normalize()

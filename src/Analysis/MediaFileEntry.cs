@@ -141,24 +141,18 @@ namespace Analysis
                 + '|' + Notes + '|' + Tags + '|' + Source);
         }
 
-        internal System.String FullKey
+        internal System.String FullKey()
         {
-            get
-            {
-                // DirectoryPath already ends with the text that retrievePath adds after every
-                // segment, so plain concatenation forms the key.
-                return DirectoryPath + FileName + Extension;
-            }
+            // DirectoryPath already ends with the text that retrievePath adds after every
+            // segment, so plain concatenation forms the key.
+            return DirectoryPath() + FileName + Extension;
         }
 
-        internal System.String DirectoryPath
+        internal System.String DirectoryPath()
         {
-            get
-            {
-                // The path is rebuilt on each read by walking parent links, so this fails if
-                // PathId is not in the container.
-                return Container.RetrievePath(PathId);
-            }
+            // The path is rebuilt on each read by walking parent links, so this fails if
+            // PathId is not in the container.
+            return Container.RetrievePath(PathId);
         }
     }
 }

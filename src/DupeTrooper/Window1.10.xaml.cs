@@ -63,8 +63,8 @@ namespace DupeTrooper {
                     int progress;
                     using (var stream = new FileStream(FilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                     using (var reader = new StreamReader(stream)) {
-                        Owner.fileIndex = new FileIndex();
-                        Owner.fileIndex.ReadHeader(reader);
+                        Owner.fileIndex = new PathContainer();
+                        Owner.fileIndex.Load(reader);
 
                         string line;
                         // Each section loop stops at its marker line or at end of stream, so a
@@ -87,34 +87,46 @@ namespace DupeTrooper {
                         // These single-value lines must come in exactly this order; a non-numeric
                         // line makes Convert throw and aborts the load.
                         progress = Convert.ToInt32(reader.ReadLine());
-                        Owner.folderFilter.Text = reader.ReadLine();
-                        Owner.excludeWordsTextBox.Text = reader.ReadLine();
-                        Owner.fileTextBox.Text = reader.ReadLine();
+                        // The loaded settings also go into the fields the saver writes, so a loaded
+                        // session saves back what it held.
+                        Owner.folderFilter.Text = Owner.SourceFolder = reader.ReadLine();
+                        Owner.excludeWordsTextBox.Text = Owner.TargetFolder = reader.ReadLine();
+                        Owner.fileTextBox.Text = Owner.FileFilter = reader.ReadLine();
 
                         Owner.dirsListBox.Items.Clear();
+                        Owner.IncludeTerms = new List<string>();
                         while ((line = reader.ReadLine()) != EmbeddedStringTable.ReadString(4047) && line != null) {
                             Owner.dirsListBox.Items.Add(line);
+                            Owner.IncludeTerms.Add(line);
                         }
 
-                        Owner.matchSlider.Value = Convert.ToInt32(reader.ReadLine());
-                        Owner.levelSlider.Value = Convert.ToInt32(reader.ReadLine());
+                        Owner.matchSlider.Value = Owner.ViewTop = Convert.ToInt32(reader.ReadLine());
+                        Owner.levelSlider.Value = Owner.ViewLeft = Convert.ToInt32(reader.ReadLine());
 
-                        var verification = new Verification(Owner);
+                        Owner.IncludeHidden = Convert.ToBoolean(reader.ReadLine());
+                        Owner.IncludeSystem = Convert.ToBoolean(reader.ReadLine());
+                        Owner.IncludeArchives = Convert.ToBoolean(reader.ReadLine());
+                        Owner.MatchCase = Convert.ToBoolean(reader.ReadLine());
+                        Owner.WholeWord = Convert.ToBoolean(reader.ReadLine());
+                        Owner.MatchLimit = Convert.ToInt32(reader.ReadLine()) + 1;
+                        var verification = Owner.myVerification;
                         var features = new string[] { EmbeddedStringTable.ReadString(4237) };
-                        // The six option lines are read only when the license check passes for the
-                        // listed feature.
+                        // The six option lines reach the option controls only when the license
+                        // check passes for the listed feature; otherwise they are passed over.
                         if (verification.IsLicensed(features)) {
-                            Owner.caseSensitiveCheckBox.IsChecked = Convert.ToBoolean(reader.ReadLine());
-                            Owner.ignoreCase.IsChecked = Convert.ToBoolean(reader.ReadLine());
-                            Owner.includeSubfolders.IsChecked = Convert.ToBoolean(reader.ReadLine());
-                            Owner.hiddenCheckBox.IsChecked = Convert.ToBoolean(reader.ReadLine());
-                            Owner.systemCheckBox.IsChecked = Convert.ToBoolean(reader.ReadLine());
-                            Owner.sortComboBox.SelectedIndex = Convert.ToInt32(reader.ReadLine());
+                            Owner.caseSensitiveCheckBox.IsChecked = Owner.IncludeHidden;
+                            Owner.ignoreCase.IsChecked = Owner.IncludeSystem;
+                            Owner.includeSubfolders.IsChecked = Owner.IncludeArchives;
+                            Owner.hiddenCheckBox.IsChecked = Owner.MatchCase;
+                            Owner.systemCheckBox.IsChecked = Owner.WholeWord;
+                            Owner.sortComboBox.SelectedIndex = Owner.MatchLimit - 1;
                         }
 
                         Owner.extensionsListBox.Items.Clear();
+                        Owner.ExcludeTerms = new List<string>();
                         while ((line = reader.ReadLine()) != EmbeddedStringTable.ReadString(4098) && line != null) {
                             Owner.extensionsListBox.Items.Add(line);
+                            Owner.ExcludeTerms.Add(line);
                         }
                     }
 
@@ -131,10 +143,10 @@ namespace DupeTrooper {
 
             private void ResetCollections() {
                 Owner.fileEntries = new List<FileRecord>();
-                Owner.filesBySize = new Dictionary<long, FileRecord>();
-                Owner.knownPairs = new Dictionary<long, FileRecord>();
-                Owner.entriesById = new Dictionary<int, MediaFileEntry>();
-                Owner.childIdsByParent = new Dictionary<long, int>();
+                Owner.filesBySize = new MultiValueDictionary<long, FileRecord>();
+                Owner.knownPairs = new MultiValueDictionary<long, FileRecord>();
+                Owner.entriesById = new Dictionary<long, MediaFileEntry>();
+                Owner.childIdsByParent = new MultiValueDictionary<long, long>();
                 Owner.Items = new List<FileRecord>();
             }
         }

@@ -55,29 +55,29 @@ namespace DupeTrooper {
         
         private void dirList_KeyDown(object sender, System.Windows.Input.KeyEventArgs e) {
         if (e.Key == System.Windows.Input.Key.Back || e.Key == System.Windows.Input.Key.Delete) {
-            Analysis.SingletonHolder107.Invoke(this, this, null);
+            remove_Click(this, null);
         }
     }
         
         private void filtersList_KeyDown(object sender, System.Windows.Input.KeyEventArgs e) {
         if (e.Key == System.Windows.Input.Key.Back || e.Key == System.Windows.Input.Key.Delete) {
-            Analysis.InstanceHolderTwentyEight.Invoke(this, this, null);
+            RemoveExtension_Click(this, null);
         }
     }
         
         private void button16_Click(object sender, System.Windows.RoutedEventArgs e) {
         int firstRuleSide = -1;
         int secondRuleSide = -1;
-        if (firstInfoLabel.Content.ToString() == Analysis.EmbeddedStringTable.ReadString(5268)) {
+        if (firstInfoLabel.Content.ToString().Contains(Analysis.EmbeddedStringTable.ReadString(5268))) {
             secondRuleSide = 0;
         }
-        if (rightFileLabel.Content.ToString() == Analysis.EmbeddedStringTable.ReadString(5268)) {
+        if (rightFileLabel.Content.ToString().Contains(Analysis.EmbeddedStringTable.ReadString(5268))) {
             secondRuleSide = 1;
         }
-        if (firstInfoLabel.Content.ToString() == Analysis.EmbeddedStringTable.ReadString(5283)) {
+        if (firstInfoLabel.Content.ToString().Contains(Analysis.EmbeddedStringTable.ReadString(5283))) {
             firstRuleSide = 0;
         }
-        if (rightFileLabel.Content.ToString() == Analysis.EmbeddedStringTable.ReadString(5283)) {
+        if (rightFileLabel.Content.ToString().Contains(Analysis.EmbeddedStringTable.ReadString(5283))) {
             firstRuleSide = 1;
         }
         int action = actionCombo.SelectedIndex;
@@ -104,25 +104,25 @@ namespace DupeTrooper {
         }
         if (side == primarySide && primaryButton.IsEnabled) {
             if (group == 0) {
-                Analysis.InstanceHolder46.Invoke(this, null, null);
+                shortcut1Button_Click(null, null);
             }
             else if (group == 1) {
-                Analysis.DeleteFirstAction.Invoke(this, null, null);
+                button4_Click(null, null);
             }
             else {
-                Analysis.SingletonHolder122.Invoke(this, null, null);
+                delete1Button_Click(null, null);
             }
             return;
         }
         if (side == secondarySide && secondaryButton.IsEnabled) {
             if (group == 0) {
-                Analysis.SingletonHolder098.Invoke(this, null, null);
+                shortcut2Button_Click(null, null);
             }
             else if (group == 1) {
-                Analysis.InstanceHolder118.Invoke(this, null, null);
+                button5_Click(null, null);
             }
             else {
-                Analysis.DialogLauncher.Invoke(this, null, null);
+                delete2Button_Click(null, null);
             }
             return;
         }
@@ -131,8 +131,8 @@ namespace DupeTrooper {
         
         private void AdvancedTab_GotFocus(object sender, System.Windows.RoutedEventArgs e) {
         if (!advancedTabChecked) {
-            Licensing.Verification verification = Analysis.SingletonHolder144.Invoke(this);
-            if (!Analysis.InstanceHolderFortyFive.Invoke(verification, new string[] {
+            Licensing.Verification verification = myVerification;
+            if (!verification.IsLicensed(new string[] {
                 Analysis.EmbeddedStringTable.ReadString(4237)})) {
                 System.Windows.MessageBoxResult result = System.Windows.MessageBox.Show(Analysis.EmbeddedStringTable.ReadString(5323), Analysis.EmbeddedStringTable.ReadString(5595));
             }

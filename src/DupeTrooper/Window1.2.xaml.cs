@@ -108,7 +108,7 @@ namespace DupeTrooper
         if (MatchCase || WholeWord)
         {
           // This snapshot of the keys gives the near-duplicate pass a fixed array to work through.
-          fileIds = fileIndex.Entries.Keys.ToArray<Guid>();
+          fileIds = fileIndex.EntriesByPathId.Keys.ToArray<Guid>();
           startIndex = 0;
           progressCount = 0;
           Dispatcher.Invoke(new Action(InitializeProgress));
@@ -134,12 +134,12 @@ namespace DupeTrooper
         // Groups with one member can't form a pair, so they are left out.
         foreach (long song1Index in childIdsByParent.Keys)
         {
-          int hashsizeWithDups = childIdsByParent[song1Index].Count;
+          int hashsizeWithDups = childIdsByParent.ValueOf(song1Index).Count;
           if (hashsizeWithDups > 1)
           {
             // A group of n members needs n(n-1)/2 compares. For example, 4 members need 6.
             progress.pageCount += (hashsizeWithDups * (hashsizeWithDups - 1)) / 2; //// this is formula to get # of compares
-            foreach (long song2Index in childIdsByParent[song1Index])
+            foreach (long song2Index in childIdsByParent.ValueOf(song1Index))
             {
               //// set a list of possible dupes > mvdDups1
               mvdDups1.Add(song1Index, song2Index);
@@ -154,7 +154,7 @@ namespace DupeTrooper
         foreach (long song1Index in mvdDups1.Keys)
         {
           // The values are a HashSet, so repeated ids within a group count only once.
-          HashSet<long> possibleDups = mvdDups1[song1Index]; //// make a one-d array from this hashset so we can loop through
+          HashSet<long> possibleDups = mvdDups1.ValueOf(song1Index); //// make a one-d array from this hashset so we can loop through
           long[] arrPossibleDups = possibleDups.ToArray<long>();
           // With a < b, each unordered pair is compared exactly once, and no file is compared with
           // itself.
@@ -196,7 +196,7 @@ namespace DupeTrooper
         elapsedTicks = 0;
         Dispatcher.Invoke(new Action(InitializeSumProgress));
         searchStartTime = DateTime.Now;
-        timings = new List<long>();
+        timings = new List<TimeSpan>();
         resetEvents = new List<ManualResetEvent>();
         lastUpdate = DateTime.Now.AddMilliseconds(1000);
         for (int i = 0; i < outerStep; i++)

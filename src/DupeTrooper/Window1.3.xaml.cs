@@ -83,7 +83,7 @@ namespace DupeTrooper
                 this.PositionSlider.Value = value;
             }
             else
-                this.PositionSlider_ValueChanged(null, new RoutedPropertyChangedEventArgs<double>(this.PositionSlider.Value, value));
+                this.MatchesSlider_ValueChanged(null, new RoutedPropertyChangedEventArgs<double>(this.PositionSlider.Value, value));
         }
 
         private string FormatElapsed(TimeSpan ts)
@@ -117,10 +117,10 @@ namespace DupeTrooper
                 if (MatchCase == true)
                     bn = Utilities.LinksBaseNames(fileIndex, MatchLimit, g);
                 if (WholeWord == true)
-                    lastFileDatas = fileIndex.EntriesByPathId[g].ToArray();
+                    lastFileDatas = fileIndex.EntriesByPathId.ValueOf(g).ToArray();
 
                 int i = 0;
-                foreach (MediaFileEntry fd in fileIndex.EntriesByPathId[g])
+                foreach (MediaFileEntry fd in fileIndex.EntriesByPathId.ValueOf(g))
                 {
                     Interlocked.Increment(ref progressCount);
 
@@ -216,7 +216,7 @@ namespace DupeTrooper
                              select new { Name = kvp.Key, Count = kvp.Value };
                     foreach (var found in qn)
                     {
-                        foreach (MediaFileEntry fd in fileIndex.EntriesByPathId[g])
+                        foreach (MediaFileEntry fd in fileIndex.EntriesByPathId.ValueOf(g))
                         {
                             int j = fd.Notes.IndexOf(found.Name);
                             if (j > -1)

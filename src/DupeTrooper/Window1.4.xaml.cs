@@ -110,7 +110,7 @@ namespace DupeTrooper {
                             // A pair is skipped when knownPairs already lists a record for the
                             // left id whose Timestamp holds the right id.
                             if (knownPairs.ContainsKey(left.EntryId)) {
-                                foreach (FileRecord record in knownPairs[left.EntryId]) {
+                                foreach (FileRecord record in knownPairs.ValueOf(left.EntryId)) {
                                     if (record.Timestamp == right.EntryId) {
                                         known = true;
                                         break;

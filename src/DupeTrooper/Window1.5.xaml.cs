@@ -44,19 +44,6 @@ namespace DupeTrooper
         /// </summary>
         Dictionary<Int64, MediaFileEntry> entriesById = new Dictionary<Int64, MediaFileEntry>();
 
-        internal System.Windows.Controls.TabItem optionsTab;
-        internal System.Windows.Controls.Button browseButton3;
-        internal System.Windows.Controls.TextBox fileTextBox;
-        internal System.Windows.Controls.TextBox excludeWordsTextBox;
-        internal System.Windows.Controls.TextBox folderFilter;
-        internal System.Windows.Controls.TabItem advancedTab;
-        internal System.Windows.Controls.TabItem aboutTab;
-        internal System.Windows.Controls.RadioButton exactModeRadio;
-        internal System.Windows.Controls.RadioButton prefixModeRadio;
-        internal System.Windows.Controls.RadioButton suffixModeRadio;
-        internal System.Windows.Controls.Slider PositionSlider;
-        internal System.Windows.Controls.CheckBox autoScrollCheckBox;
-
         void additionalExtensionFiltersButton_Click(object sender, RoutedEventArgs e)
         {
             string settingsDir = Settings.getSettingsDirectory();
@@ -126,40 +113,40 @@ namespace DupeTrooper
         private void button1_Click(object sender, RoutedEventArgs e)
         {
             // An existing path is opened with its default handler through the shell; any other
-            // text falls back to browseButton1_Click with null arguments.
+            // text falls back to additionalExtensionFiltersButton_Click with null arguments.
             if (File.Exists(folderFilter.Text))
             {
                 var res = Process.Start(folderFilter.Text);
             }
             else
             {
-                browseButton1_Click(null, null);
+                additionalExtensionFiltersButton_Click(null, null);
             }
         }
 
         private void button2_Click(object sender, RoutedEventArgs e)
         {
-            // Same pattern as button1_Click, for the excluded words path and browseButton2_Click.
+            // Same pattern as button1_Click, for the excluded words path and excludeWordsButton_Click.
             if (File.Exists(excludeWordsTextBox.Text))
             {
                 var res = Process.Start(excludeWordsTextBox.Text);
             }
             else
             {
-                browseButton2_Click(null, null);
+                excludeWordsButton_Click(null, null);
             }
         }
 
         private void button3_Click(object sender, RoutedEventArgs e)
         {
-            // Same pattern as button1_Click, for the file path and browseButton3_Click.
+            // Same pattern as button1_Click, for the file path and addFile_Click.
             if (File.Exists(fileTextBox.Text))
             {
                 var res = Process.Start(fileTextBox.Text);
             }
             else
             {
-                browseButton3_Click(null, null);
+                addFile_Click(null, null);
             }
         }
 

@@ -48,8 +48,8 @@ namespace DupeTrooper
 
                 // Each toggle is enabled only when filesBySize lists more than one record under
                 // that file's key.
-                FirstToggle.IsEnabled = filesBySize[dupe.Size].Count() > 1;
-                LastToggle.IsEnabled = filesBySize[dupe.Timestamp].Count() > 1;
+                FirstToggle.IsEnabled = filesBySize.ValueOf(dupe.Size).Count() > 1;
+                LastToggle.IsEnabled = filesBySize.ValueOf(dupe.Timestamp).Count() > 1;
                 UpdateImages();
                 autoScrollCheckBox.IsChecked = dupe.IsLinked;
                 titleLabel.Content = dupe.Name;
@@ -135,7 +135,7 @@ namespace DupeTrooper
                     // The handler is called directly with null event args, so it must not depend
                     // on its arguments. This refreshes whatever depends on the mode box each time
                     // a hidden record is shown.
-                    actionModeBox_SelectionChanged(this, null);
+                    FullOrMP3_SelectionChanged(this, null);
                 }
                 else
                 {
@@ -143,6 +143,32 @@ namespace DupeTrooper
                     actionModeBox.Visibility = System.Windows.Visibility.Hidden;
                 }
             }
+        }
+
+        /// <summary>
+        /// Puts the review tab back to empty before a scan: both grouping toggles off, so Items is
+        /// the whole list again. Items and entriesById stay, since the scan carries marks over.
+        /// </summary>
+        private void ClearResults(object sender, RoutedEventArgs e)
+        {
+            FirstToggle.IsChecked = false;
+            LastToggle.IsChecked = false;
+        }
+
+        private void ClearDetails()
+        {
+            titleLabel.Content = subtitleLabel.Content = matchCountLabel.Content = logLabel.Content = "";
+            firstNameLabel.Content = rightInfoLabel.Content = firstInfoLabel.Content = rightFileLabel.Content = "";
+            firstPathBox.Text = logTextBox.Text = "";
+        }
+
+        /// <summary>
+        /// Shows how many listed pairs name a file that no longer exists, or nothing when none do.
+        /// </summary>
+        private void ReportErrors(object sender, RoutedEventArgs e)
+        {
+            int missing = Items.Count(pair => !File.Exists(entriesById[pair.Size].FullKey()) || !File.Exists(entriesById[pair.Timestamp].FullKey()));
+            subtitleLabel.Content = missing == 0 ? "" : string.Format("{0} of {1} pairs name a file that no longer exists", missing, Items.Count);
         }
 
         //Launches the first file in the system's default media player
@@ -179,7 +205,7 @@ namespace DupeTrooper
             // In compact mode the view advances. Otherwise it redraws, and the missing file then
             // shows in red with its buttons updated by SetButtonsEnabled.
             if (compactCheckBox.IsChecked == true)
-                next_Click(null, null);
+                resultsDownButton_MouseDown(null, null);
             else
                 UpdateComparison();
         }
@@ -194,7 +220,7 @@ namespace DupeTrooper
             dupe.Name = EmbeddedStringTable.ReadString(2557);
 
             if (compactCheckBox.IsChecked == true)
-                next_Click(null, null);
+                resultsDownButton_MouseDown(null, null);
             else
                 UpdateComparison();
                     
@@ -266,13 +292,13 @@ namespace DupeTrooper
             {
                 if (File.Exists(song1.FullKey()))
                 {
-                    // The delete handler may call next_Click in compact mode. song1, song2 and
+                    // The delete handler may move on to the next pair in compact mode. song1, song2 and
                     // dupe were captured before that, so the shortcut still uses this pair.
                     delete1Button_Click(null, null);
                     // WshShell is created late-bound through COM from a CLSID stored in the string
                     // table.
                     IWshRuntimeLibrary.WshShell shell = (IWshRuntimeLibrary.WshShell)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(EmbeddedStringTable.ReadString(2601))));
-                    IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)shell.CreateShortcut(Path.Combine(song1.FullKey(), EmbeddedStringTable.ReadString(2674)));
+                    IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)shell.CreateShortcut(song1.FullKey() + EmbeddedStringTable.ReadString(2674));
                     shortcut.TargetPath = song2.FullKey();
                     // Save writes the shortcut file to disk. Until then it exists only in memory.
                     shortcut.Save();

@@ -4,7 +4,7 @@
  * the record's Size and Timestamp values. An action either moves one file over the other, sending
  * the replaced one to the recycle bin, or adds a shortcut. The action then writes a marker into
  * the record's Name. When compactCheckBox is checked, an action ends by moving to the next pair
- * through nextButton_Click; otherwise it only refreshes the comparison.
+ * through resultsDownButton_MouseDown; otherwise it only refreshes the comparison.
  */
 using System;
 using System.Linq;
@@ -64,7 +64,7 @@ namespace DupeTrooper
 
             if (compactCheckBox.IsChecked == true)
             {
-                nextButton_Click(null, null);
+                resultsDownButton_MouseDown(null, null);
                 return;
             }
 
@@ -88,7 +88,7 @@ namespace DupeTrooper
 
             if (compactCheckBox.IsChecked == true)
             {
-                nextButton_Click(null, null);
+                resultsDownButton_MouseDown(null, null);
                 return;
             }
 
@@ -115,7 +115,7 @@ namespace DupeTrooper
             if (System.IO.File.Exists(p0Key.FullKey()) && System.IO.File.Exists(p1Key.FullKey()))
             {
                 // The delete-right handler runs first, and only then is the shortcut written.
-                deleteRightButton_Click(null, null);
+                delete2Button_Click(null, null);
 
                 IWshRuntimeLibrary.WshShell shell = (IWshRuntimeLibrary.WshShell)Activator.CreateInstance(Type.GetTypeFromProgID("WScript.shell"));
 
@@ -157,19 +157,19 @@ namespace DupeTrooper
                     {
                         // Layout: the index data, then the entries, then the records, then the
                         // settings with the include terms, then the view and flag values with the
-                        // exclude terms. Each list ends with a "#" line so that a reader knows
-                        // where the variable-length part stops.
+                        // exclude terms. Each list ends with the marker line that FileLoader reads
+                        // up to, so that it knows where the variable-length part stops.
                         fileIndex.Save(sw);
 
                         foreach (MediaFileEntry pc in entriesById.Values)
                             sw.WriteLine(pc.Serialize());
                         
-                        sw.WriteLine("#");
+                        sw.WriteLine(EmbeddedStringTable.ReadString(3987));
 
                         foreach (FileRecord pc in Items)
                             sw.WriteLine(pc.Serialize());
 
-                        sw.WriteLine("#");
+                        sw.WriteLine(EmbeddedStringTable.ReadString(4016));
 
                         sw.WriteLine(selectedIndex.ToString());
                         sw.WriteLine(SourceFolder);
@@ -179,16 +179,17 @@ namespace DupeTrooper
                         foreach (string s in IncludeTerms)
                             sw.WriteLine(s);
 
-                        sw.WriteLine("#");
+                        sw.WriteLine(EmbeddedStringTable.ReadString(4047));
 
                         sw.WriteLine(ViewTop.ToString());
                         sw.WriteLine(ViewLeft.ToString());
-                        // Booleans are written as "1" or "0", one per line, in this fixed order.
-                        sw.WriteLine(IncludeHidden ? "1" : "0");
-                        sw.WriteLine(IncludeSystem ? "1" : "0");
-                        sw.WriteLine(IncludeArchives ? "1" : "0");
-                        sw.WriteLine(MatchCase ? "1" : "0");
-                        sw.WriteLine(WholeWord ? "1" : "0");
+                        // Booleans are written as "True" or "False", one per line, in this fixed
+                        // order, as Convert.ToBoolean reads them back.
+                        sw.WriteLine(IncludeHidden);
+                        sw.WriteLine(IncludeSystem);
+                        sw.WriteLine(IncludeArchives);
+                        sw.WriteLine(MatchCase);
+                        sw.WriteLine(WholeWord);
                         // The stored value is one less than MatchLimit; a limit of 5 is written as
                         // 4.
                         sw.WriteLine(MatchLimit - 1);
@@ -196,7 +197,7 @@ namespace DupeTrooper
                         foreach (string s in ExcludeTerms)
                             sw.WriteLine(s);
 
-                        sw.WriteLine("#");
+                        sw.WriteLine(EmbeddedStringTable.ReadString(4098));
                     }
                 }
                 MessageBoxResult r = MessageBox.Show("Saved Succesfully!", "Success", MessageBoxButton.OK, MessageBoxImage.Asterisk);
@@ -249,7 +250,7 @@ namespace DupeTrooper
                 // auto-scroll are checked.
                 if (autoScrollCheckBox.IsChecked == true)
                 {
-                    nextButton_Click(null, null);
+                    resultsDownButton_MouseDown(null, null);
                     return;
                 }
             }

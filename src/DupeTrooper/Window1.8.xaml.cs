@@ -54,7 +54,7 @@ namespace DupeTrooper
             FileLoader loader = new FileLoader();
             loader.FilePath = Folder;
             loader.Owner = this;
-            MainWindow1.ResetStatistics();
+            ResetStatistics();
             // Dispatcher.Invoke runs LoadData synchronously on this window's dispatcher, so the
             // click handler returns only after loading finishes.
             Dispatcher.Invoke(new Action(loader.LoadData), new object[0]);
@@ -82,8 +82,8 @@ namespace DupeTrooper
 
         void CheckLicense()
         {
-            Licensing.Verification v = Licensing.GetLicenseInfo(this);
-            if (!v.VerifyFile(new string[] { Properties.Resources.Window1 }))
+            Licensing.Verification v = myVerification;
+            if (!v.IsLicensed(new string[] { Properties.Resources.Window1 }))
             {
                 // When verification fails, a reminder is shown only after lastCheck has passed.
                 if (DateTime.Now > lastCheck)
@@ -98,13 +98,13 @@ namespace DupeTrooper
 
         void ShowLicenseDialog()
         {
-            bool? mbr = new LicenseWindow(Properties.Resources.LicenseNfo, Properties.Resources.NoLicenseNfo, Licensing.GetLicenseInfo(this)).ShowDialog();
+            bool? mbr = new LicenseWindow(Properties.Resources.LicenseNfo, Properties.Resources.NoLicenseNfo, myVerification).ShowDialog();
         }
 
         void ResetForm()
         {
             optionsTab.IsSelected = true;
-            MainWindow1.ResetStatistics();
+            ResetStatistics();
             browseButton3.Focus();
             advancedTab.IsEnabled = false;
             aboutTab.IsEnabled = false;

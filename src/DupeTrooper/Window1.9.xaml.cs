@@ -171,7 +171,7 @@ namespace DupeTrooper
             {
                 // Pressing Return runs the same handler as clicking the add button; the event
                 // arguments passed are null.
-                AddFileType_Click(sender, null);
+                AddExtension_Click(sender, null);
             }
         }
 
@@ -248,7 +248,7 @@ namespace DupeTrooper
                 this.LastToggle.IsChecked = false;
             }
 
-            HashSet<FileRecord> group = this.filesBySize[this.anchorFileId.Value];
+            HashSet<FileRecord> group = this.filesBySize.ValueOf(this.anchorFileId.Value);
 
             // The group is ordered by SelectRank with the highest first, then copied into a new
             // list so the pending list saved above is left unchanged.

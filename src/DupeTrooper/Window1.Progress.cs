@@ -41,6 +41,19 @@ namespace DupeTrooper
             this.progressBar.Value = 0.0;
         }
 
+        /// <summary>
+        /// Resets the run's counters and timings before a session loads or the form resets. It
+        /// touches no control, since StartScan may run on the licence thread.
+        /// </summary>
+        private void ResetStatistics()
+        {
+            this.startIndex = 0;
+            this.progressCount = 0;
+            this.elapsedTicks = 0;
+            this.timings = new List<TimeSpan>();
+            this.searchStartTime = DateTime.Now;
+        }
+
         private void ShowIdleStatus()
         {
             this.progressLabel.Content = "Listing " + this.entriesById.Count;
@@ -125,12 +138,12 @@ namespace DupeTrooper
                 this.owner.selfWindow.Title = "Licensed to: " + this.licenseInfo.CustomerEmail;
                 this.owner.historyTab.Header = "Results";
                 GroupBox optionsGroup = this.owner.optionsGroup;
-                // Verify runs again on every call, so the options group follows the current
+                // The check runs again on every call, so the options group follows the current
                 // verification result.
-                Verification verification = this.owner.Info.Verify();
+                Verification verification = this.owner.myVerification;
                 string[] signedFeatures = new string[] { "Pro" };
                 // The options group is enabled only when the "Pro" feature verifies.
-                optionsGroup.IsEnabled = verification.Try(signedFeatures);
+                optionsGroup.IsEnabled = verification.IsLicensed(signedFeatures);
             }
         }
 
@@ -188,9 +201,9 @@ namespace DupeTrooper
             {
                 this.owner.aboutTab.IsEnabled = true;
                 this.owner.aboutTab.IsSelected = true;
-                Verification verification = this.owner.Info.Verify();
+                Verification verification = this.owner.myVerification;
                 string[] signedFeatures = new string[] { "Pro" };
-                if (!verification.Try(signedFeatures))
+                if (!verification.IsLicensed(signedFeatures))
                 {
                     try
                     {

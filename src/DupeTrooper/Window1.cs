@@ -437,6 +437,26 @@ namespace DupeTrooper {
                 return;
             }
         }
+
+        /// <summary>
+        /// Set once the view has been loaded, so InitializeComponent loads it only once.
+        /// </summary>
+        private bool isClosing;
+
+        /// <summary>
+        /// Loads the compiled view, MainWindow.xaml, into this window; the loader then calls
+        /// Connect for each named element.
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent() {
+            if (this.isClosing) {
+                return;
+            }
+            this.isClosing = true;
+            System.Uri resourceLocater = new System.Uri("/DupeTrooper;component/mainwindow.xaml", System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+        }
         
         /// <summary>
         /// Environment.GetCommandLineArgs puts the executable path in args[0], so a launch such as
@@ -449,11 +469,11 @@ namespace DupeTrooper {
             if ((args.Length > 1)) {
                 StartScan(args[1]);
             } 
-            // Verification details are fetched with this window passed in and then tested against
-            // the product list. The message appears only when IsLicensedFor returns false.
-            Licensing.Verification v = LicenseVerifier.GetVerificationDetails(this);
+            // The window's verification is tested against the product list. The message appears
+            // only when IsLicensed returns false.
+            Licensing.Verification v = myVerification;
             string[] products = new string[] { "YOUR_PRODUCT_ID" };
-            if (!LicenseVerifier.IsLicensedFor(v, products)) {
+            if (!v.IsLicensed(products)) {
                 // Dispatcher.Invoke runs ShowLicenseMessage on the window's UI thread and blocks
                 // until the user closes the box. This keeps the message on the right thread even
                 // if CheckLicense2 is called from a worker thread.

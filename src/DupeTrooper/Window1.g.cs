@@ -33,7 +33,7 @@ namespace DupeTrooper {
             this.dirsList = new System.Collections.Generic.List<string>();
             this.progressBar.Value = 0;
             foreach (object fo in this.dirsListBox.Items) {
-                this.dirsList.Add(System.IO.Path.GetFullPath(fo as string));
+                this.dirsList.Add(fo as string);
                 this.IncludeTerms.Add(fo as string);
             }
             if ((System.IO.File.Exists(this.SourceFolder))) {
@@ -43,7 +43,7 @@ namespace DupeTrooper {
                     ; ((S = SR.ReadLine()) != null); 
                     ) {
                         if ((S != "")) {
-                            S = System.IO.Path.GetFullPath(Analysis.StringFilters.KeepSafeCharacters(S));
+                            S = Analysis.StringFilters.KeepSafeCharacters(S);
                             if ((this.dirsList.Contains(S) == false)) {
                                 this.dirsList.Add(S);
                             }
@@ -67,7 +67,7 @@ namespace DupeTrooper {
                     }
                 }
             }
-            this.excludeList = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderByDescending(this.excludeList, new System.Func<string, int>(ParseCount)));
+            this.excludeList = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderByDescending(this.excludeList, new System.Func<string, int>(word => word.Length)));
             this.resumeEvent = new System.Threading.AutoResetEvent(false);
             this.IncludeHidden = ((bool)(this.caseSensitiveCheckBox.IsChecked));
             this.IncludeSystem = ((bool)(this.ignoreCase.IsChecked));
@@ -87,7 +87,7 @@ namespace DupeTrooper {
         private void OnFileProcessed(Analysis.MediaFileEntry e) {
             this.entriesById[e.EntryId] = e;
             if ((e.FileSize > 0L)) {
-                this.childIdsByParent[e.FileSize] = e.EntryId;
+                this.childIdsByParent.Add(e.FileSize, e.EntryId);
             }
             if (((this.entriesById.Count % 100) 
                         == 0)) {

@@ -57,10 +57,7 @@ namespace DupeTrooper
         private List<string> dirsList;
         private List<string> ExcludeTerms;
         private List<string> excludeList;
-        private List<FileRecord> Items;
-        private int selectedIndex;
         private DateTime lastUpdate;
-        private Dictionary<long, MediaFileEntry> entriesById;
         private Dictionary<long, MediaFileEntry> foldersByParent;
         private MultiValueDictionary<long, long> childIdsByParent;
         private PathContainer fileIndex;
@@ -69,6 +66,11 @@ namespace DupeTrooper
         private int pendingGroupIndex;
         private List<FileRecord> pendingFiles;
         private bool advancedTabChecked;
+        /// <summary>
+        /// How many workers each scan pass starts, which is also each worker's stride.
+        /// </summary>
+        private int outerStep = Environment.ProcessorCount;
+        private int Level;
         private long? anchorFileId = null;
 
         #region Layout
@@ -268,7 +270,6 @@ namespace DupeTrooper
         /// releases one waiter.
         /// </summary>
         AutoResetEvent resumeEvent = new AutoResetEvent(false);
-        List<ManualResetEvent> resetEvents = new List<ManualResetEvent>();
         /// <summary>
         /// Starts signalled, so the first wait passes at once and then resets it, letting one
         /// caller through at a time.
@@ -316,7 +317,7 @@ namespace DupeTrooper
             // the checkbox at its XAML default.
             try
             {
-                SaveSettingCheckBox.IsChecked = settings.GetValue<bool>("DimClicked");
+                SaveSettingCheckBox.IsChecked = settings.GetValue<bool>(EmbeddedStringTable.ReadString(1257));
             }
             catch { }
             // PositionSlider shares the handler named for the matches slider, so moving either one
@@ -348,6 +349,14 @@ namespace DupeTrooper
                 Level = 0;
                 System.Windows.Application.Current.Shutdown();
             }), new object[0]);
+        }
+
+        /// <summary>
+        /// Keeps the Pro options locked while the "Pro" feature does not verify.
+        /// </summary>
+        void OnValidated(object sender, EventArgs e)
+        {
+            optionsGroup.IsEnabled = false;
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace DupeTrooper
         {
             if (this.Contains(key1, key2))
             {
-                throw SingletonHolder075.Invoke(EmbeddedStringTable.ReadString(941));
+                throw new System.ArgumentException(EmbeddedStringTable.ReadString(941));
             }
             // The inner dictionary for key1 is created lazily, on the first Add that uses that
             // key.
@@ -48,7 +48,7 @@ namespace DupeTrooper
         {
             if (!this.Contains(key1, key2))
             {
-                throw SingletonHolder075.Invoke(EmbeddedStringTable.ReadString(1016));
+                throw new System.ArgumentException(EmbeddedStringTable.ReadString(1016));
             }
             bool flag = this.dictionary[key1].Remove(key2);
             this.count--;
@@ -64,7 +64,7 @@ namespace DupeTrooper
         {
             if (!this.Contains(key1, key2))
             {
-                throw SingletonHolder075.Invoke(EmbeddedStringTable.ReadString(1016));
+                throw new System.ArgumentException(EmbeddedStringTable.ReadString(1016));
             }
             return this.dictionary[key1][key2];
         }
@@ -101,7 +101,7 @@ namespace DupeTrooper
             if (!this.dictionary[key].Contains(value))
             {
                 bool flag = this.dictionary[key].Add(value);
-                int num = InstanceHolder125.Invoke(ref this.count);
+                int num = ++this.count;
             }
         }
 
@@ -116,7 +116,7 @@ namespace DupeTrooper
             {
                 // The set's size is read and passed negated before the key is removed, so this
                 // step must run while the set is still reachable.
-                int num = AdjustHolder.Invoke(ref this.count, -this.dictionary[key].Count);
+                int num = this.count -= this.dictionary[key].Count;
                 this.dictionary.Remove(key);
             }
         }

@@ -11,5 +11,14 @@ namespace DupeTrooper.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("DupeTrooper")]
+        public string CompanyCode {
+            get {
+                return ((string)(this["CompanyCode"]));
+            }
+        }
     }
 }
