@@ -76,7 +76,7 @@ namespace Licensing
 
     public sealed class LicenseButtonAndDetailsView : StackPanel
     {
-        public Verification Verification;
+        public Verification Verification { get; set; }
 
         public LicenseButtonAndDetailsView()
         {

@@ -44,7 +44,7 @@ namespace DupeTrooper {
     }
         
         private void FullOrMP3_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e) {
-        if (Items != null) {
+        if (Items != null && selectedIndex < Items.Count) {
             Analysis.FileRecord record = Items[selectedIndex];
             Analysis.MediaFileEntry firstEntry = entriesById[record.Size];
             Analysis.MediaFileEntry secondEntry = entriesById[record.Timestamp];

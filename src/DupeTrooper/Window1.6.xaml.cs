@@ -155,6 +155,9 @@ namespace DupeTrooper
             LastToggle.IsChecked = false;
         }
 
+        /// <summary>
+        /// Clears the pair's labels and name boxes.
+        /// </summary>
         private void ClearDetails()
         {
             titleLabel.Content = subtitleLabel.Content = matchCountLabel.Content = logLabel.Content = "";
@@ -292,8 +295,8 @@ namespace DupeTrooper
             {
                 if (File.Exists(song1.FullKey()))
                 {
-                    // The delete handler may move on to the next pair in compact mode. song1, song2 and
-                    // dupe were captured before that, so the shortcut still uses this pair.
+                    // The delete handler may move on to the next pair in compact mode. song1, song2
+                    // and dupe were captured before that, so the shortcut still uses this pair.
                     delete1Button_Click(null, null);
                     // WshShell is created late-bound through COM from a CLSID stored in the string
                     // table.
