@@ -1,6 +1,7 @@
 /*
  * Makes the comparison texts the scan passes work on: a name's text in lower case with its white
  * space runs made single spaces, and the lower-case names of an entry's folder and its parents.
+ * CountedEntry holds a text with its count.
  */
 using System;
 using System.Collections.Generic;
