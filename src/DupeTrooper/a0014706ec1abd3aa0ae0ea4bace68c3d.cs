@@ -114,7 +114,7 @@ namespace DupeTrooper
         {
             if (this.dictionary.ContainsKey(key))
             {
-                // The set's size is read and passed negated before the key is removed, so this
+                // The set's size is read and subtracted from count before the key is removed, so this
                 // step must run while the set is still reachable.
                 int num = this.count -= this.dictionary[key].Count;
                 this.dictionary.Remove(key);
