@@ -56,8 +56,10 @@ namespace DupeTrooper {
             public void LoadData() {
                 try {
                     Owner.aboutTab.IsSelected = false;
-                    // Starting from empty collections keeps entries from an earlier session out of
-                    // the loaded one.
+                    // Both group toggles go off first, so the earlier session's list is handed
+                    // back before it is dropped; starting from empty collections keeps its
+                    // entries out of the loaded one.
+                    Owner.ClearResults(null, null);
                     ResetCollections();
 
                     int progress;

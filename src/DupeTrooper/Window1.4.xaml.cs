@@ -207,7 +207,7 @@ namespace DupeTrooper {
             if (length == 0) {
                 matchedText = "";
             } else {
-                matchedText = first.Substring(firstBefore, length);
+                matchedText = first.Substring(firstBefore == null ? null : firstBefore.nextNode, length);
                 RelinkNodes(first, second, firstBefore, secondBefore, firstAfter, secondAfter);
             }
             return length;

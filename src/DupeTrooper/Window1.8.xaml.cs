@@ -103,6 +103,7 @@ namespace DupeTrooper
 
         void ResetForm()
         {
+            ClearResults(null, null);
             optionsTab.IsSelected = true;
             ResetStatistics();
             browseButton3.Focus();

@@ -42,9 +42,12 @@ namespace DupeTrooper {
                     for (
                     ; ((S = SR.ReadLine()) != null); 
                     ) {
-                        if ((S != "")) {
+                        if (((S != "") && (S.StartsWith("#") == false))) {
+                            if (S.StartsWith("T~")) {
+                                S = S.Substring(2);
+                            }
                             S = Analysis.StringFilters.KeepSafeCharacters(S);
-                            if ((this.dirsList.Contains(S) == false)) {
+                            if (((S != "") && (this.dirsList.Contains(S) == false))) {
                                 this.dirsList.Add(S);
                             }
                         }
