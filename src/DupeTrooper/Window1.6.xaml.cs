@@ -146,8 +146,9 @@ namespace DupeTrooper
         }
 
         /// <summary>
-        /// Puts the review tab back to empty before a scan: both grouping toggles off, so Items is
-        /// the whole list again. Items and entriesById stay, since the scan carries marks over.
+        /// Turns both grouping toggles off before a scan, a load or a reset replaces the results,
+        /// so Items is the whole list again. Items and entriesById stay, since a scan carries
+        /// marks over.
         /// </summary>
         private void ClearResults(object sender, RoutedEventArgs e)
         {

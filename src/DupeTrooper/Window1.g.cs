@@ -42,7 +42,7 @@ namespace DupeTrooper {
                     for (
                     ; ((S = SR.ReadLine()) != null); 
                     ) {
-                        if (((S != "") && (S.StartsWith("#") == false))) {
+                        if ((S.StartsWith("#") == false)) {
                             if (S.StartsWith("T~")) {
                                 S = S.Substring(2);
                             }
