@@ -87,9 +87,9 @@ namespace Analysis
                         catch
                         {
                         }
-                        // tags is still "" at this point, so the ID3v1 read always runs, and when
-                        // it succeeds its values replace those read from ID3v2.
-                        if (tags == "")
+                        // ID3v1 is read only when ID3v2 gave no title, artist or album, so its
+                        // shorter values don't replace the ID3v2 ones.
+                        if (title + artist + album == "")
                         {
                             try
                             {

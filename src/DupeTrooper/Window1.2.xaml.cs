@@ -45,16 +45,16 @@ namespace DupeTrooper
         foreach (object folder in extensionsListBox.Items)
         {
           bool addFolder = true;
-          // Only when includeHidden is set, a folder whose path starts with another listed
-          // folder's path is skipped. For example, C:\A\B is not scanned when C:\A is listed, so
-          // its files aren't added twice.
+          // Only when includeHidden is set, a folder inside another listed folder is skipped. For
+          // example, C:\A\B is not scanned when C:\A is listed, so its files aren't added twice;
+          // C:\AB still is.
           if (includeHidden)
           {
             foreach (object otherFolder in extensionsListBox.Items)
             {
               if (otherFolder != folder)
               {
-                if (((string)folder).StartsWith((string)otherFolder)) addFolder = false;
+                if (((string)folder).StartsWith(((string)otherFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar)) addFolder = false;
               }
             }
           }
