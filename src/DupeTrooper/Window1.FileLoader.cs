@@ -5,7 +5,7 @@
  * folders, slider values, licensed-only options and extensions. Each list ends at a marker line or
  * at end of stream, and any failure clears the collections again and shows an error. Recalculate
  * derives progress from the start index and averages recent time estimates for the remaining-time
- * label. A string extension keeps only letters, digits, hyphens and underscores.
+ * label.
  */
 using System;
 using System.Collections.Generic;
@@ -151,26 +151,6 @@ namespace DupeTrooper {
                 Owner.childIdsByParent = new MultiValueDictionary<long, long>();
                 Owner.Items = new List<FileRecord>();
             }
-        }
-    }
-}
-namespace Analysis {
-    internal static class StringFilters {
-        /// <summary>
-        /// Builds a new string one kept character at a time, so "my file-1.mp3" becomes
-        /// "myfile-1mp3". An empty input returns empty, and a null input throws on its Length.
-        /// </summary>
-        internal static string KeepSafeCharacters(this string text) {
-            string result = "";
-            int index = 0;
-            while (index < text.Length) {
-                char character = text[index];
-                if (char.IsLetterOrDigit(character) || (character == '-' || character == '_')) {
-                    result += character;
-                }
-                index++;
-            }
-            return result;
         }
     }
 }
