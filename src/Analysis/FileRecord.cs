@@ -32,10 +32,10 @@ namespace Analysis
             this.Size = System.Int64.Parse(parts[0]);
             this.Timestamp = System.Int64.Parse(parts[1]);
             this.Ratio = System.Double.Parse(parts[2]);
-            this.IsArchived = ((parts[3] == EmbeddedStringTable.ReadString(1105))?(true):(false));
-            this.IsHidden = ((parts[4] == EmbeddedStringTable.ReadString(1105))?(true):(false));
+            this.IsArchived = parts[3] == EmbeddedStringTable.ReadString(1105);
+            this.IsHidden = parts[4] == EmbeddedStringTable.ReadString(1105);
             this.Name = parts[5];
-            this.IsLinked = ((parts[6] == EmbeddedStringTable.ReadString(1105))?(true):(false));
+            this.IsLinked = parts[6] == EmbeddedStringTable.ReadString(1105);
         }
 
         internal System.String Serialize()

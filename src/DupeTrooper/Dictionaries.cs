@@ -50,13 +50,13 @@ namespace DupeTrooper
             {
                 throw new System.ArgumentException(EmbeddedStringTable.ReadString(1016));
             }
-            bool flag = this.dictionary[key1].Remove(key2);
+            this.dictionary[key1].Remove(key2);
             this.count--;
             // Dropping the emptied inner dictionary keeps the outer map free of empty entries and
             // makes ContainsKey(key1) false again.
             if (this.dictionary[key1].Count == 0)
             {
-                bool flag2 = this.dictionary.Remove(key1);
+                this.dictionary.Remove(key1);
             }
         }
 
@@ -100,8 +100,8 @@ namespace DupeTrooper
             // "x" twice under one key leaves one entry.
             if (!this.dictionary[key].Contains(value))
             {
-                bool flag = this.dictionary[key].Add(value);
-                int num = ++this.count;
+                this.dictionary[key].Add(value);
+                this.count++;
             }
         }
 
@@ -116,7 +116,7 @@ namespace DupeTrooper
             {
                 // The set's size is read and subtracted from count before the key is removed, so this
                 // step must run while the set is still reachable.
-                int num = this.count -= this.dictionary[key].Count;
+                this.count -= this.dictionary[key].Count;
                 this.dictionary.Remove(key);
             }
         }

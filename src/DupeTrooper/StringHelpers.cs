@@ -123,8 +123,7 @@ namespace DupeTrooper
 			// If we're working with a number greater than 999,999,999,999 we need to do some clever things
 			if( number.Length > 12 )
 			{
-				var characters = number;
-				foreach( var character in characters )
+				foreach( var character in number )
 				{
 					returnNumber.Append( ConvertNumberToWord( character.ToString() ) );
 				}

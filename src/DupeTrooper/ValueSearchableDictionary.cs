@@ -72,8 +72,8 @@ namespace DupeTrooper {
             // The value must be read before the forward entry is removed, because it is the only
             // way to find the matching entry in the reverse map.
             B value = dictionary[key];
-            var temp1 = dictionary.Remove(key);
-            var temp2 = reverseDictionary.Remove(value);
+            dictionary.Remove(key);
+            reverseDictionary.Remove(value);
             --count;
         }
 
@@ -89,8 +89,8 @@ namespace DupeTrooper {
             // The reverse map supplies the key needed to remove the forward entry, mirroring
             // RemoveByKey.
             A key = reverseDictionary[value];
-            var temp1 = reverseDictionary.Remove(value);
-            var temp2 = dictionary.Remove(key);
+            reverseDictionary.Remove(value);
+            dictionary.Remove(key);
             --count;
         }
 

@@ -97,7 +97,7 @@ namespace DupeTrooper
             {
                 // WaitOne without a timeout blocks the UI thread until this event is set, and only
                 // then moves on to the next event.
-                bool res = doneEvent.WaitOne();
+                doneEvent.WaitOne();
             }
         }
 
@@ -107,7 +107,7 @@ namespace DupeTrooper
             advancedTab.IsEnabled = false;
             optionsTab.IsSelected = true;
             Settings.ins.loadSettings();
-            bool res = browseButton3.Focus();
+            browseButton3.Focus();
         }
 
         private void button1_Click(object sender, RoutedEventArgs e)
@@ -116,7 +116,7 @@ namespace DupeTrooper
             // text falls back to additionalExtensionFiltersButton_Click with null arguments.
             if (File.Exists(folderFilter.Text))
             {
-                var res = Process.Start(folderFilter.Text);
+                Process.Start(folderFilter.Text);
             }
             else
             {
@@ -129,7 +129,7 @@ namespace DupeTrooper
             // Same pattern as button1_Click, for the excluded words path and excludeWordsButton_Click.
             if (File.Exists(excludeWordsTextBox.Text))
             {
-                var res = Process.Start(excludeWordsTextBox.Text);
+                Process.Start(excludeWordsTextBox.Text);
             }
             else
             {
@@ -142,7 +142,7 @@ namespace DupeTrooper
             // Same pattern as button1_Click, for the file path and addFile_Click.
             if (File.Exists(fileTextBox.Text))
             {
-                var res = Process.Start(fileTextBox.Text);
+                Process.Start(fileTextBox.Text);
             }
             else
             {

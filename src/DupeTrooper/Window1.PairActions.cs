@@ -47,8 +47,7 @@ namespace DupeTrooper
         void button4_Click(object sender, RoutedEventArgs e)
         {
             CheckLicense();
-            FileRecord ss;
-            ss = Items[selectedIndex];
+            FileRecord ss = Items[selectedIndex];
 
             // The record's Size and Timestamp values are the keys of its two entries, so a record
             // whose keys are missing from entriesById throws KeyNotFoundException here.
@@ -74,8 +73,7 @@ namespace DupeTrooper
         void button5_Click(object sender, RoutedEventArgs e)
         {
             CheckLicense();
-            FileRecord ss;
-            ss = Items[selectedIndex];
+            FileRecord ss = Items[selectedIndex];
 
             MediaFileEntry p0Key = entriesById[ss.Size];
             MediaFileEntry p1Key = entriesById[ss.Timestamp];
@@ -200,7 +198,7 @@ namespace DupeTrooper
                         sw.WriteLine(EmbeddedStringTable.ReadString(4098));
                     }
                 }
-                MessageBoxResult r = MessageBox.Show("Saved Succesfully!", "Success", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                MessageBox.Show("Saved Succesfully!", "Success", MessageBoxButton.OK, MessageBoxImage.Asterisk);
             }
         }
 

@@ -2,15 +2,13 @@ namespace DupeTrooper {
     public sealed partial class Window1 : System.Windows.Window, System.ComponentModel.INotifyPropertyChanged {
 
         private void button14_Unchecked(object sender, System.Windows.RoutedEventArgs e) {
-        System.Nullable<bool> firstChecked = FirstToggle.IsChecked;
-        if (!firstChecked.GetValueOrDefault()) {
-            System.Nullable<bool> lastChecked = LastToggle.IsChecked;
-            if (!lastChecked.GetValueOrDefault()) {
-                anchorFileId = new System.Nullable<long>();
+        if (FirstToggle.IsChecked != true) {
+            if (LastToggle.IsChecked != true) {
+                anchorFileId = null;
                 Items = pendingFiles;
                 pendingFiles = null;
                 selectedIndex = pendingGroupIndex;
-                PositionSlider.Maximum = System.Linq.Enumerable.Count(Items) - 1;
+                PositionSlider.Maximum = Items.Count - 1;
                 PositionSlider.Minimum = 0d;
                 OnThresholdChanged(PositionSlider.Maximum - selectedIndex);
                 UpdateImages();
@@ -20,8 +18,7 @@ namespace DupeTrooper {
         
         private void UpdateImages() {
         if (FirstToggle.IsEnabled) {
-            System.Nullable<bool> firstChecked = FirstToggle.IsChecked;
-            if (firstChecked.GetValueOrDefault()) {
+            if (FirstToggle.IsChecked == true) {
                 leftImage.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(Analysis.EmbeddedStringTable.ReadString(5027), System.UriKind.Relative));
             }
             else {
@@ -31,8 +28,7 @@ namespace DupeTrooper {
             leftImage.Source = null;
         }
         if (LastToggle.IsEnabled) {
-            System.Nullable<bool> lastChecked = LastToggle.IsChecked;
-            if (lastChecked.GetValueOrDefault()) {
+            if (LastToggle.IsChecked == true) {
                 iconImage.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(Analysis.EmbeddedStringTable.ReadString(5027), System.UriKind.Relative));
             }
             else {
@@ -126,7 +122,7 @@ namespace DupeTrooper {
             }
             return;
         }
-        System.Windows.MessageBoxResult result = System.Windows.MessageBox.Show(Analysis.EmbeddedStringTable.ReadString(5294));
+        System.Windows.MessageBox.Show(Analysis.EmbeddedStringTable.ReadString(5294));
     }
         
         private void AdvancedTab_GotFocus(object sender, System.Windows.RoutedEventArgs e) {

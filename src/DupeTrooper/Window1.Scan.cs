@@ -214,7 +214,7 @@ namespace DupeTrooper
 
         Dispatcher.Invoke(new Action(ShowIdleStatus));
         // The highest SelectValue comes first.
-        IOrderedEnumerable<FileRecord> sortedDupes = fileEntries.OrderByDescending(new Func<FileRecord, double>(SelectValue));
+        IOrderedEnumerable<FileRecord> sortedDupes = fileEntries.OrderByDescending(SelectValue);
         // The previous Items are kept so that user choices can be copied onto the new results.
         List<FileRecord> xx1 = Items;
         Items = new List<FileRecord>();
@@ -247,7 +247,6 @@ namespace DupeTrooper
             }
           }
         }
-        xx1 = null;
         // foldersByParent is cleared after the carry-over, so this block can't use it again until
         // it is set again.
         foldersByParent = null;

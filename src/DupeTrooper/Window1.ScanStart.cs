@@ -39,9 +39,7 @@ namespace DupeTrooper {
             if ((System.IO.File.Exists(this.SourceFolder))) {
                 using (System.IO.StreamReader SR = System.IO.File.OpenText(this.SourceFolder)) {
                     string S;
-                    for (
-                    ; ((S = SR.ReadLine()) != null); 
-                    ) {
+                    while ((S = SR.ReadLine()) != null) {
                         if ((S.StartsWith("#") == false)) {
                             if (S.StartsWith("T~")) {
                                 S = S.Substring(2);
@@ -58,9 +56,7 @@ namespace DupeTrooper {
             if ((System.IO.File.Exists(this.TargetFolder))) {
                 using (System.IO.StreamReader SR = System.IO.File.OpenText(this.TargetFolder)) {
                     string S;
-                    for (
-                    ; ((S = SR.ReadLine()) != null); 
-                    ) {
+                    while ((S = SR.ReadLine()) != null) {
                         if ((S != "")) {
                             S = S.ToLower();
                             if ((this.excludeList.Contains(S) == false)) {
@@ -70,7 +66,7 @@ namespace DupeTrooper {
                     }
                 }
             }
-            this.excludeList = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderByDescending(this.excludeList, new System.Func<string, int>(word => word.Length)));
+            this.excludeList = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderByDescending(this.excludeList, word => word.Length));
             this.resumeEvent = new System.Threading.AutoResetEvent(false);
             this.IncludeHidden = ((bool)(this.caseSensitiveCheckBox.IsChecked));
             this.IncludeSystem = ((bool)(this.ignoreCase.IsChecked));

@@ -255,8 +255,8 @@ namespace DupeTrooper {
                         // earlier cut, so a run stops there and never joins text from both sides
                         // of a removed run.
                         while (firstEnd.nextNode != null && secondEnd.nextNode != null
-                            && (object)firstEnd.nextNode == (object)firstEnd.nextNodeOriginal
-                            && (object)secondEnd.nextNode == (object)secondEnd.nextNodeOriginal
+                            && firstEnd.nextNode == firstEnd.nextNodeOriginal
+                            && secondEnd.nextNode == secondEnd.nextNodeOriginal
                             && firstEnd.nextNode.letter == secondEnd.nextNode.letter) {
                             length++;
                             firstEnd = firstEnd.nextNode;
@@ -387,7 +387,7 @@ namespace DupeTrooper {
             // hence the null check; Convert.ToInt32 rounds the slider value to the nearest whole
             // number.
             if (elapsedLabel != null) {
-                elapsedLabel.Content = string.Format(EmbeddedStringTable.ReadString(1638), (object)Convert.ToInt32(matchSlider.Value));
+                elapsedLabel.Content = string.Format(EmbeddedStringTable.ReadString(1638), Convert.ToInt32(matchSlider.Value));
             }
         }
 
@@ -395,7 +395,7 @@ namespace DupeTrooper {
             // Guarded like the other slider handler; the text shown is the rounded value of
             // levelSlider.
             if (resultsCountLabel != null) {
-                resultsCountLabel.Content = string.Format(EmbeddedStringTable.ReadString(1681), (object)Convert.ToInt32(levelSlider.Value));
+                resultsCountLabel.Content = string.Format(EmbeddedStringTable.ReadString(1681), Convert.ToInt32(levelSlider.Value));
             }
         }
 

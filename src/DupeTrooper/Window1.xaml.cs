@@ -217,9 +217,8 @@ namespace DupeTrooper
         /// </summary>
         void Dispatcher_UnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            // Shows the full exception text, including its stack trace, with the XAML-style title;
-            // the result is not used.
-            System.Windows.MessageBoxResult result = System.Windows.MessageBox.Show(e.Exception.ToString(), "An Exception has occured and DupeTrooper will need to close. Details:", MessageBoxButton.OK, MessageBoxImage.Error);
+            // Shows the full exception text, including its stack trace, with the XAML-style title.
+            System.Windows.MessageBox.Show(e.Exception.ToString(), "An Exception has occured and DupeTrooper will need to close. Details:", MessageBoxButton.OK, MessageBoxImage.Error);
             // Marking the exception handled stops WPF from treating it as unhandled, so the
             // dispatcher keeps running after the dialog is closed.
             e.Handled = true;
