@@ -1,7 +1,7 @@
 /*
- * Reads and writes one pipe-separated line of seven fields (size, timestamp, ratio, three flags
+ * Reads and writes one pipe-separated line of seven fields (the two entry ids, ratio, three flags
  * and a name) into a record. The parsing constructor and Serialize use the same field order, and
- * Normalize rewrites a loaded record in place.
+ * SwapSides rewrites a loaded record in place.
  */
 using System;
 using DupeTrooper;
@@ -10,12 +10,12 @@ namespace Analysis
 {
     sealed class FileRecord
     {
-        internal System.Int64 Size;
-        internal System.Int64 Timestamp;
+        internal System.Int64 FirstId;
+        internal System.Int64 SecondId;
         internal double Ratio;
-        internal bool IsArchived;
-        internal bool IsHidden;
-        internal bool IsLinked;
+        internal bool IsIdentical;
+        internal bool IsTagMatch;
+        internal bool IsMarked;
         internal System.String Name = EmbeddedStringTable.ReadString(1096);
 
         internal FileRecord()
@@ -23,36 +23,36 @@ namespace Analysis
         }
 
         /// <summary>
-        /// Fields are read by position, so a name containing '|' would shift IsLinked to the wrong
+        /// Fields are read by position, so a name containing '|' would shift IsMarked to the wrong
         /// part.
         /// </summary>
         internal FileRecord(System.String line)
         {
             String[] parts = line.Split('|');
-            this.Size = System.Int64.Parse(parts[0]);
-            this.Timestamp = System.Int64.Parse(parts[1]);
+            this.FirstId = System.Int64.Parse(parts[0]);
+            this.SecondId = System.Int64.Parse(parts[1]);
             this.Ratio = System.Double.Parse(parts[2]);
-            this.IsArchived = parts[3] == EmbeddedStringTable.ReadString(1105);
-            this.IsHidden = parts[4] == EmbeddedStringTable.ReadString(1105);
+            this.IsIdentical = parts[3] == EmbeddedStringTable.ReadString(1105);
+            this.IsTagMatch = parts[4] == EmbeddedStringTable.ReadString(1105);
             this.Name = parts[5];
-            this.IsLinked = parts[6] == EmbeddedStringTable.ReadString(1105);
+            this.IsMarked = parts[6] == EmbeddedStringTable.ReadString(1105);
         }
 
         internal System.String Serialize()
         {
             // A set flag is written as the text the parsing constructor compares with, and a clear
             // one as '0', in the same order the parsing constructor reads them.
-            return (Size.ToString() + '|' + Timestamp.ToString() + '|' + Ratio.ToString()
-                + '|' + ((IsArchived)?(EmbeddedStringTable.ReadString(1105)):("0")) + '|' + ((IsHidden)?(EmbeddedStringTable.ReadString(1105)):("0")) + '|' + Name
-                + '|' + ((IsLinked)?(EmbeddedStringTable.ReadString(1105)):("0")));
+            return (FirstId.ToString() + '|' + SecondId.ToString() + '|' + Ratio.ToString()
+                + '|' + ((IsIdentical)?(EmbeddedStringTable.ReadString(1105)):("0")) + '|' + ((IsTagMatch)?(EmbeddedStringTable.ReadString(1105)):("0")) + '|' + Name
+                + '|' + ((IsMarked)?(EmbeddedStringTable.ReadString(1105)):("0")));
         }
 
-        internal void Normalize()
+        internal void SwapSides()
         {
-            // Swaps Size and Timestamp through a temporary copy.
-            System.Int64 size = Size;
-            Size = Timestamp;
-            Timestamp = size;
+            // Swaps FirstId and SecondId through a temporary copy.
+            System.Int64 firstId = FirstId;
+            FirstId = SecondId;
+            SecondId = firstId;
             // These three Replace calls swap two substrings, using a third string as a placeholder
             // so the first replacement is not undone by the second.
             Name = Name.Replace(EmbeddedStringTable.ReadString(1069), EmbeddedStringTable.ReadString(1076));

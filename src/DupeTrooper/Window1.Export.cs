@@ -76,16 +76,16 @@ namespace DupeTrooper
 
                         line.Append(string.Concat(EmbeddedStringTable.ReadString(4702), record.Ratio, EmbeddedStringTable.ReadString(4705)));
 
-                        // An archived record reports the archived status even if it is also
-                        // hidden; the third status applies only when neither flag is set.
-                        string status = record.IsArchived ? EmbeddedStringTable.ReadString(4760) : record.IsHidden ? EmbeddedStringTable.ReadString(4733) : EmbeddedStringTable.ReadString(4710);
+                        // An identical record reports the identical status even if it is also a
+                        // tag match; the third status applies only when neither flag is set.
+                        string status = record.IsIdentical ? EmbeddedStringTable.ReadString(4760) : record.IsTagMatch ? EmbeddedStringTable.ReadString(4733) : EmbeddedStringTable.ReadString(4710);
 
                         line.Append(string.Concat(EmbeddedStringTable.ReadString(4702), status, EmbeddedStringTable.ReadString(4705)));
 
                         line.Append(string.Concat(EmbeddedStringTable.ReadString(4702), record.Name, EmbeddedStringTable.ReadString(4705)));
-                        // The first row describes the entry keyed by record.Size, and the second
-                        // row describes the one keyed by record.Timestamp.
-                        var entry = entriesById[record.Size];
+                        // The first row describes the entry keyed by record.FirstId, and the second
+                        // row describes the one keyed by record.SecondId.
+                        var entry = entriesById[record.FirstId];
 
                         // This fixed field differs from the one written in the second row, so it
                         // tells which side of the pair a row describes.
@@ -124,7 +124,7 @@ namespace DupeTrooper
                         line.Append(string.Concat(EmbeddedStringTable.ReadString(4702), status, EmbeddedStringTable.ReadString(4705)));
                         line.Append(string.Concat(EmbeddedStringTable.ReadString(4702), record.Name, EmbeddedStringTable.ReadString(4705)));
 
-                        var otherEntry = entriesById[record.Timestamp];
+                        var otherEntry = entriesById[record.SecondId];
 
                         line.Append(EmbeddedStringTable.ReadString(4816));
 
@@ -235,16 +235,16 @@ namespace DupeTrooper
             }
 
             // The anchor must be read from the current pair before Items is replaced. LastToggle
-            // anchors on Timestamp and the other toggle on Size, and unchecking the opposite
+            // anchors on SecondId and the other toggle on FirstId, and unchecking the opposite
             // toggle leaves only one checked.
             if (sender == this.LastToggle)
             {
-                this.anchorFileId = this.Items[this.selectedIndex].Timestamp;
+                this.anchorFileId = this.Items[this.selectedIndex].SecondId;
                 this.FirstToggle.IsChecked = false;
             }
             else
             {
-                this.anchorFileId = this.Items[this.selectedIndex].Size;
+                this.anchorFileId = this.Items[this.selectedIndex].FirstId;
                 this.LastToggle.IsChecked = false;
             }
 

@@ -82,8 +82,8 @@ namespace DupeTrooper {
                         while ((line = reader.ReadLine()) != EmbeddedStringTable.ReadString(4016) && line != null) {
                             var record = new FileRecord(line);
                             Owner.Items.Add(record);
-                            Owner.filesBySize.Add(record.Size, record);
-                            Owner.filesBySize.Add(record.Timestamp, record);
+                            Owner.filesBySize.Add(record.FirstId, record);
+                            Owner.filesBySize.Add(record.SecondId, record);
                         }
 
                         // These single-value lines must come in exactly this order; a non-numeric

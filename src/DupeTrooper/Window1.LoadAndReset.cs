@@ -68,16 +68,16 @@ namespace DupeTrooper
         void Folder1Button_Click(object sender, RoutedEventArgs e)
         {
             CheckLicense();
-            // The selected item's Size value is used as the key for the first file of the pair.
+            // The selected item's FirstId value is used as the key for the first file of the pair.
             // The folder opens whether or not the licence check passed.
-            Process.Start(Properties.Resources.FolderOpenCommand, entriesById[Items[selectedIndex].Size].DirectoryPath());
+            Process.Start(Properties.Resources.FolderOpenCommand, entriesById[Items[selectedIndex].FirstId].DirectoryPath());
         }
 
         void Folder2Button_Click(object sender, RoutedEventArgs e)
         {
             CheckLicense();
-            // For the second file, the Timestamp value of the same item is the lookup key.
-            Process.Start(Properties.Resources.FolderOpenCommand, entriesById[Items[selectedIndex].Timestamp].DirectoryPath());
+            // For the second file, the SecondId value of the same item is the lookup key.
+            Process.Start(Properties.Resources.FolderOpenCommand, entriesById[Items[selectedIndex].SecondId].DirectoryPath());
         }
 
         void CheckLicense()

@@ -39,7 +39,7 @@ namespace DupeTrooper
         int selectedIndex = 0;
 
         /// <summary>
-        /// Both files of a pair are found here, using the pair's Size and Timestamp values as keys;
+        /// Both files of a pair are found here, using the pair's FirstId and SecondId values as keys;
         /// a missing key throws KeyNotFoundException.
         /// </summary>
         Dictionary<Int64, MediaFileEntry> entriesById = new Dictionary<Int64, MediaFileEntry>();
@@ -169,8 +169,8 @@ namespace DupeTrooper
                     return;
                 }
                 FileRecord searchResultFileGroup = Items[selectedIndex];
-                MediaFileEntry fileA = entriesById[searchResultFileGroup.Size];
-                MediaFileEntry fileB = entriesById[searchResultFileGroup.Timestamp];
+                MediaFileEntry fileA = entriesById[searchResultFileGroup.FirstId];
+                MediaFileEntry fileB = entriesById[searchResultFileGroup.SecondId];
 
                 bool existsA = File.Exists(fileA.FullKey());
                 bool existsB = File.Exists(fileB.FullKey());
@@ -214,8 +214,8 @@ namespace DupeTrooper
                     return;
                 }
                 FileRecord searchResultFileGroup = Items[selectedIndex];
-                MediaFileEntry fileA = entriesById[searchResultFileGroup.Size];
-                MediaFileEntry fileB = entriesById[searchResultFileGroup.Timestamp];
+                MediaFileEntry fileA = entriesById[searchResultFileGroup.FirstId];
+                MediaFileEntry fileB = entriesById[searchResultFileGroup.SecondId];
 
                 bool existsA = File.Exists(fileA.FullKey());
                 bool existsB = File.Exists(fileB.FullKey());

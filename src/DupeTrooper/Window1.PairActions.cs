@@ -1,7 +1,7 @@
 /*
  * Handles the per-pair actions on the selected FileRecord, saves the session and keeps the
  * matching controls in step. The pair's two MediaFileEntry objects are looked up in entriesById by
- * the record's Size and Timestamp values. An action either moves one file over the other, sending
+ * the record's FirstId and SecondId values. An action either moves one file over the other, sending
  * the replaced one to the recycle bin, or adds a shortcut. The action then writes a marker into
  * the record's Name. When compactCheckBox is checked, an action ends by moving to the next pair
  * through resultsDownButton_MouseDown; otherwise it only refreshes the comparison.
@@ -49,10 +49,10 @@ namespace DupeTrooper
             CheckLicense();
             FileRecord ss = Items[selectedIndex];
 
-            // The record's Size and Timestamp values are the keys of its two entries, so a record
+            // The record's FirstId and SecondId values are the keys of its two entries, so a record
             // whose keys are missing from entriesById throws KeyNotFoundException here.
-            MediaFileEntry p0Key = entriesById[ss.Size];
-            MediaFileEntry p1Key = entriesById[ss.Timestamp];
+            MediaFileEntry p0Key = entriesById[ss.FirstId];
+            MediaFileEntry p1Key = entriesById[ss.SecondId];
 
             // The first entry's file is moved onto the second entry's path, and the file that was
             // at that path goes to the recycle bin.
@@ -75,8 +75,8 @@ namespace DupeTrooper
             CheckLicense();
             FileRecord ss = Items[selectedIndex];
 
-            MediaFileEntry p0Key = entriesById[ss.Size];
-            MediaFileEntry p1Key = entriesById[ss.Timestamp];
+            MediaFileEntry p0Key = entriesById[ss.FirstId];
+            MediaFileEntry p1Key = entriesById[ss.SecondId];
 
             // Same as button4_Click with the roles swapped: the second entry's file replaces the
             // first entry's path.
@@ -106,8 +106,8 @@ namespace DupeTrooper
             CheckLicense();
             FileRecord ss = Items[selectedIndex];
 
-            MediaFileEntry p0Key = entriesById[ss.Size];
-            MediaFileEntry p1Key = entriesById[ss.Timestamp];
+            MediaFileEntry p0Key = entriesById[ss.FirstId];
+            MediaFileEntry p1Key = entriesById[ss.SecondId];
 
             // If either file is already gone, nothing happens, including the marker update.
             if (System.IO.File.Exists(p0Key.FullKey()) && System.IO.File.Exists(p1Key.FullKey()))
@@ -233,7 +233,7 @@ namespace DupeTrooper
             CheckLicense();
             FileRecord ss = Items[selectedIndex];
 
-            ss.IsLinked = autoScrollCheckBox.IsChecked == true;
+            ss.IsMarked = autoScrollCheckBox.IsChecked == true;
 
             // Checking flips the name between the two "Search Results" forms in either direction.
             if (ss.Name == "Search Results")
@@ -263,7 +263,7 @@ namespace DupeTrooper
             CheckLicense();
             FileRecord ss = Items[selectedIndex];
 
-            ss.IsLinked = autoScrollCheckBox.IsChecked == true;
+            ss.IsMarked = autoScrollCheckBox.IsChecked == true;
 
             // Unchecking only undoes the "Left" form; any other name is kept.
             if (ss.Name == "Search Results Left")

@@ -1,7 +1,7 @@
 /*
  * Drives the duplicate-review window by showing one FileRecord at a time, chosen by selectedIndex
- * from Items. UpdateComparison looks up the two MediaFileEntry objects by the record's Size and
- * Timestamp keys in entriesById, checks both files on disk, and fills the labels, colours and
+ * from Items. UpdateComparison looks up the two MediaFileEntry objects by the record's FirstId and
+ * SecondId keys in entriesById, checks both files on disk, and fills the labels, colours and
  * button states. The button handlers act on the same selected record: they open a file, recycle a
  * file, or replace the first file with a shortcut. After acting, they call UpdateComparison again
  * or move to the next item. The path text boxes feed the footer label, and the ignore button
@@ -37,36 +37,36 @@ namespace DupeTrooper
             {
                 FileRecord dupe = Items[selectedIndex];
 
-                // Normalize runs only when an anchor is set and its id equals the key on the side
+                // SwapSides runs only when an anchor is set and its id equals the key on the side
                 // whose toggle is checked.
                 if (anchorFileId != null &&
-                    (FirstToggle.IsChecked == true && anchorFileId == dupe.Timestamp ||
-                     LastToggle.IsChecked == true && anchorFileId == dupe.Size))
+                    (FirstToggle.IsChecked == true && anchorFileId == dupe.SecondId ||
+                     LastToggle.IsChecked == true && anchorFileId == dupe.FirstId))
                 {
-                    dupe.Normalize();
+                    dupe.SwapSides();
                 }
 
                 // Each toggle is enabled only when filesBySize lists more than one record under
                 // that file's key.
-                FirstToggle.IsEnabled = filesBySize.ValueOf(dupe.Size).Count() > 1;
-                LastToggle.IsEnabled = filesBySize.ValueOf(dupe.Timestamp).Count() > 1;
+                FirstToggle.IsEnabled = filesBySize.ValueOf(dupe.FirstId).Count() > 1;
+                LastToggle.IsEnabled = filesBySize.ValueOf(dupe.SecondId).Count() > 1;
                 UpdateImages();
-                autoScrollCheckBox.IsChecked = dupe.IsLinked;
+                autoScrollCheckBox.IsChecked = dupe.IsMarked;
                 titleLabel.Content = dupe.Name;
 
-                MediaFileEntry first = entriesById[dupe.Size];
-                MediaFileEntry second = entriesById[dupe.Timestamp];
+                MediaFileEntry first = entriesById[dupe.FirstId];
+                MediaFileEntry second = entriesById[dupe.SecondId];
                 firstNameLabel.Content = first.FullKey();
                 rightInfoLabel.Content = second.FullKey();
                 firstPathBox.Text = first.FileName;
                 logTextBox.Text = second.FileName;
 
                 // The ratio is rounded to three decimals, so 0.98765 becomes 987.65, rounds to
-                // 988, and shows as 0.988. IsArchived is tested before IsHidden, so an archived
+                // 988, and shows as 0.988. IsIdentical is tested before IsTagMatch, so an identical
                 // record always gets the first suffix.
                 logLabel.Content = String.Concat(Math.Round(dupe.Ratio * 1000d) / 1000d, EmbeddedStringTable.ReadString(2383),
-                                                 dupe.IsArchived ? EmbeddedStringTable.ReadString(2442) :
-                                                 dupe.IsHidden ? EmbeddedStringTable.ReadString(2413) : EmbeddedStringTable.ReadString(2388));
+                                                 dupe.IsIdentical ? EmbeddedStringTable.ReadString(2442) :
+                                                 dupe.IsTagMatch ? EmbeddedStringTable.ReadString(2413) : EmbeddedStringTable.ReadString(2388));
 
                 // These existence flags decide the button states, the red or black path text, and
                 // whether either compare button can be used.
@@ -128,13 +128,13 @@ namespace DupeTrooper
                         rightFileLabel.Content = String.Concat(rightFileLabel.Content, EmbeddedStringTable.ReadString(2509));
                 }
 
-                if (dupe.IsHidden)
+                if (dupe.IsTagMatch)
                 {
                     encodingComboBox.Visibility = System.Windows.Visibility.Visible;
                     actionModeBox.Visibility = System.Windows.Visibility.Visible;
                     // The handler is called directly with null event args, so it must not depend
                     // on its arguments. This refreshes whatever depends on the mode box each time
-                    // a hidden record is shown.
+                    // a tag-matched record is shown.
                     FullOrMP3_SelectionChanged(this, null);
                 }
                 else
@@ -171,7 +171,7 @@ namespace DupeTrooper
         /// </summary>
         private void ReportErrors(object sender, RoutedEventArgs e)
         {
-            int missing = Items.Count(pair => !File.Exists(entriesById[pair.Size].FullKey()) || !File.Exists(entriesById[pair.Timestamp].FullKey()));
+            int missing = Items.Count(pair => !File.Exists(entriesById[pair.FirstId].FullKey()) || !File.Exists(entriesById[pair.SecondId].FullKey()));
             subtitleLabel.Content = missing == 0 ? "" : string.Format("{0} of {1} pairs name a file that no longer exists", missing, Items.Count);
         }
 
@@ -180,14 +180,14 @@ namespace DupeTrooper
         {
             CheckLicense();
             // Process.Start on a file path opens it with the shell's associated program.
-            Process.Start(entriesById[Items[selectedIndex].Size].FullKey());
+            Process.Start(entriesById[Items[selectedIndex].FirstId].FullKey());
         }
 
         //Launches the second file in the system's default media player
         private void launch2Button_Click(object sender, RoutedEventArgs e)
         {
             CheckLicense();
-            Process.Start(entriesById[Items[selectedIndex].Timestamp].FullKey());
+            Process.Start(entriesById[Items[selectedIndex].SecondId].FullKey());
         }
 
         #region Delete Buttons
@@ -200,7 +200,7 @@ namespace DupeTrooper
 
             // If DeleteFile throws, the lines below do not run, and the record keeps its Name and
             // display.
-            FileSystem.DeleteFile(entriesById[dupe.Size].FullKey(), UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
+            FileSystem.DeleteFile(entriesById[dupe.FirstId].FullKey(), UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
 
             // The record's Name is replaced with a marker string from the table, so the pair shows
             // as handled.
@@ -219,7 +219,7 @@ namespace DupeTrooper
             CheckLicense();
             FileRecord dupe = Items[selectedIndex];
 
-            FileSystem.DeleteFile(entriesById[dupe.Timestamp].FullKey(), UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
+            FileSystem.DeleteFile(entriesById[dupe.SecondId].FullKey(), UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
 
             dupe.Name = EmbeddedStringTable.ReadString(2557);
 
@@ -288,8 +288,8 @@ namespace DupeTrooper
             CheckLicense();
             FileRecord dupe = Items[selectedIndex];
 
-            MediaFileEntry song1 = entriesById[dupe.Size];
-            MediaFileEntry song2 = entriesById[dupe.Timestamp];
+            MediaFileEntry song1 = entriesById[dupe.FirstId];
+            MediaFileEntry song2 = entriesById[dupe.SecondId];
 
             // The shortcut is built only when both files exist. Otherwise the click does nothing.
             if (File.Exists(song2.FullKey()))

@@ -42,8 +42,8 @@ namespace DupeTrooper {
         private void FullOrMP3_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e) {
         if (Items != null && selectedIndex < Items.Count) {
             Analysis.FileRecord record = Items[selectedIndex];
-            Analysis.MediaFileEntry firstEntry = entriesById[record.Size];
-            Analysis.MediaFileEntry secondEntry = entriesById[record.Timestamp];
+            Analysis.MediaFileEntry firstEntry = entriesById[record.FirstId];
+            Analysis.MediaFileEntry secondEntry = entriesById[record.SecondId];
             firstNameLabel.Content = encodingComboBox.SelectedIndex == 1 ? firstEntry.FullKey() : firstEntry.Tags;
             rightInfoLabel.Content = actionModeBox.SelectedIndex == 1 ? secondEntry.FullKey() : secondEntry.Tags;
         }

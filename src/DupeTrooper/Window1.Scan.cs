@@ -4,7 +4,7 @@
  * FindNearDuplicates when MatchCase or WholeWord is set, and FindSimilarPairs) each start
  * outerStep threads and wait for all of them. Between the second and third pass, every pair inside
  * each childIdsByParent group is checked with FilesEqual, and each equal pair is stored as a
- * FileRecord with ratio 100. The results are then sorted into Items, IsLinked and Name are carried
+ * FileRecord with ratio 100. The results are then sorted into Items, IsMarked and Name are carried
  * over from the previous Items, and all UI work is passed through Dispatcher.Invoke.
  */
 namespace DupeTrooper
@@ -176,10 +176,10 @@ namespace DupeTrooper
               if (FilesEqual(song1.FullKey(), song2.FullKey()))
               {
                 FileRecord obj = new FileRecord();
-                obj.Size = song1.EntryId;
-                obj.Timestamp = song2.EntryId;
+                obj.FirstId = song1.EntryId;
+                obj.SecondId = song2.EntryId;
                 obj.Ratio = 100.0;
-                obj.IsArchived = true;
+                obj.IsIdentical = true;
                 fileEntries.Add(obj);
                 filesBySize.Add(song1.EntryId, obj);
                 filesBySize.Add(song2.EntryId, obj);
@@ -230,17 +230,17 @@ namespace DupeTrooper
             // Old ids are resolved through foldersByParent and new ids through entriesById, and
             // items are matched by full paths in either order, because ids are renumbered on each
             // run.
-            if (obj.IsLinked)   /// active item
+            if (obj.IsMarked)   /// active item
             {
-              string s1 = foldersByParent[obj.Size].FullKey();
-              string s2 = foldersByParent[obj.Timestamp].FullKey();
+              string s1 = foldersByParent[obj.FirstId].FullKey();
+              string s2 = foldersByParent[obj.SecondId].FullKey();
               foreach (FileRecord obj2 in Items)
               {
-                string s3 = entriesById[obj2.Size].FullKey();
-                string s4 = entriesById[obj2.Timestamp].FullKey();
+                string s3 = entriesById[obj2.FirstId].FullKey();
+                string s4 = entriesById[obj2.SecondId].FullKey();
                 if ((s3 == s1 && s4 == s2) || (s3 == s2 && s4 == s1))
                 {
-                  obj2.IsLinked = true;
+                  obj2.IsMarked = true;
                   obj2.Name = obj.Name;
                 }
               }

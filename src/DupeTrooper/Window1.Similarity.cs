@@ -108,23 +108,22 @@ namespace DupeTrooper {
                         lock (fileEntries) {
                             bool known = false;
                             // A pair is skipped when knownPairs already lists a record for the
-                            // left id whose Timestamp holds the right id.
+                            // left id whose SecondId holds the right id.
                             if (knownPairs.ContainsKey(left.EntryId)) {
                                 foreach (FileRecord record in knownPairs.ValueOf(left.EntryId)) {
-                                    if (record.Timestamp == right.EntryId) {
+                                    if (record.SecondId == right.EntryId) {
                                         known = true;
                                         break;
                                     }
                                 }
                             }
                             if (!known) {
-                                // Size holds the left entry id and Timestamp the right entry id,
-                                // despite their names.
+                                // FirstId holds the left entry id and SecondId the right entry id.
                                 FileRecord pair = new FileRecord();
-                                pair.Size = left.EntryId;
-                                pair.Timestamp = right.EntryId;
+                                pair.FirstId = left.EntryId;
+                                pair.SecondId = right.EntryId;
                                 pair.Ratio = ratio;
-                                pair.IsHidden = usedSource;
+                                pair.IsTagMatch = usedSource;
                                 fileEntries.Add(pair);
                                 // The new pair is indexed under both entry ids, so it can be
                                 // reached from either file.

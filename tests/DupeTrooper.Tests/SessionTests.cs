@@ -74,7 +74,7 @@ public class SessionTests : IDisposable
             new MediaFileEntry(1, container, Path.Combine(folder, "sub", "b.mp3"), false, false, false),
         };
         entries[0].Notes = "a";
-        var pair = new FileRecord() { Size = 0, Timestamp = 1, Ratio = 100.0, IsArchived = true };
+        var pair = new FileRecord() { FirstId = 0, SecondId = 1, Ratio = 100.0, IsIdentical = true };
 
         using (var writer = new StreamWriter(new MemoryStream()))
         {
@@ -109,31 +109,31 @@ public class SessionTests : IDisposable
     {
         var records = new[]
         {
-            new FileRecord() { Size = 1, Timestamp = 2, Ratio = 87.5, IsArchived = true, Name = "x" },
-            new FileRecord() { Size = 3, Timestamp = 4, Ratio = 60, IsHidden = true },
-            new FileRecord() { Size = 5, Timestamp = 6, Ratio = 100, IsLinked = true },
+            new FileRecord() { FirstId = 1, SecondId = 2, Ratio = 87.5, IsIdentical = true, Name = "x" },
+            new FileRecord() { FirstId = 3, SecondId = 4, Ratio = 60, IsTagMatch = true },
+            new FileRecord() { FirstId = 5, SecondId = 6, Ratio = 100, IsMarked = true },
         };
 
         foreach (var record in records)
         {
             var parsed = new FileRecord(record.Serialize());
-            Assert.Equal((record.Size, record.Timestamp, record.Ratio, record.Name),
-                (parsed.Size, parsed.Timestamp, parsed.Ratio, parsed.Name));
-            Assert.Equal((record.IsArchived, record.IsHidden, record.IsLinked),
-                (parsed.IsArchived, parsed.IsHidden, parsed.IsLinked));
+            Assert.Equal((record.FirstId, record.SecondId, record.Ratio, record.Name),
+                (parsed.FirstId, parsed.SecondId, parsed.Ratio, parsed.Name));
+            Assert.Equal((record.IsIdentical, record.IsTagMatch, record.IsMarked),
+                (parsed.IsIdentical, parsed.IsTagMatch, parsed.IsMarked));
         }
     }
 
     [Fact]
-    public void NormalizeSwapsThePairsIdsAndItsTwoNameMarkers()
+    public void SwapSidesSwapsThePairsIdsAndItsTwoNameMarkers()
     {
         string first = EmbeddedStringTable.ReadString(1069);
         string second = EmbeddedStringTable.ReadString(1083);
-        var record = new FileRecord() { Size = 10, Timestamp = 20, Name = first + " > " + second };
+        var record = new FileRecord() { FirstId = 10, SecondId = 20, Name = first + " > " + second };
 
-        record.Normalize();
+        record.SwapSides();
 
-        Assert.Equal((20L, 10L), (record.Size, record.Timestamp));
+        Assert.Equal((20L, 10L), (record.FirstId, record.SecondId));
         Assert.Equal(second + " > " + first, record.Name);
     }
 
