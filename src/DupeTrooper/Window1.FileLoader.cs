@@ -1,8 +1,8 @@
 /*
  * Restores a saved duplicate-search session into the window and refreshes the progress display
  * during a search. The loader first clears the window's collections. It then reads one text file
- * in strict sequence: index header, media entries, file records, a progress count, filter texts,
- * folders, slider values, licensed-only options and extensions. Each list ends at a marker line or
+ * in strict sequence: index header, media entries, file records, a progress count, list files,
+ * extensions, slider values, licensed-only options and folders. Each list ends at a marker line or
  * at end of stream, and any failure clears the collections again and shows an error. Recalculate
  * derives progress from the start index and averages recent time estimates for the remaining-time
  * label.
@@ -91,44 +91,44 @@ namespace DupeTrooper {
                         progress = Convert.ToInt32(reader.ReadLine());
                         // The loaded settings also go into the fields the saver writes, so a loaded
                         // session saves back what it held.
-                        Owner.folderFilter.Text = Owner.SourceFolder = reader.ReadLine();
-                        Owner.excludeWordsTextBox.Text = Owner.TargetFolder = reader.ReadLine();
-                        Owner.fileTextBox.Text = Owner.FileFilter = reader.ReadLine();
+                        Owner.folderFilter.Text = Owner.ExtensionListFile = reader.ReadLine();
+                        Owner.excludeWordsTextBox.Text = Owner.ExcludeWordsFile = reader.ReadLine();
+                        Owner.fileTextBox.Text = Owner.FileListFile = reader.ReadLine();
 
                         Owner.dirsListBox.Items.Clear();
-                        Owner.IncludeTerms = new List<string>();
+                        Owner.ListedExtensions = new List<string>();
                         while ((line = reader.ReadLine()) != EmbeddedStringTable.ReadString(4047) && line != null) {
                             Owner.dirsListBox.Items.Add(line);
-                            Owner.IncludeTerms.Add(line);
+                            Owner.ListedExtensions.Add(line);
                         }
 
-                        Owner.matchSlider.Value = Owner.ViewTop = Convert.ToInt32(reader.ReadLine());
-                        Owner.levelSlider.Value = Owner.ViewLeft = Convert.ToInt32(reader.ReadLine());
+                        Owner.matchSlider.Value = Owner.MatchThreshold = Convert.ToInt32(reader.ReadLine());
+                        Owner.levelSlider.Value = Owner.WordWidth = Convert.ToInt32(reader.ReadLine());
 
-                        Owner.IncludeHidden = Convert.ToBoolean(reader.ReadLine());
-                        Owner.IncludeSystem = Convert.ToBoolean(reader.ReadLine());
-                        Owner.IncludeArchives = Convert.ToBoolean(reader.ReadLine());
-                        Owner.MatchCase = Convert.ToBoolean(reader.ReadLine());
-                        Owner.WholeWord = Convert.ToBoolean(reader.ReadLine());
-                        Owner.MatchLimit = Convert.ToInt32(reader.ReadLine()) + 1;
+                        Owner.IncludeTitle = Convert.ToBoolean(reader.ReadLine());
+                        Owner.IncludeAlbum = Convert.ToBoolean(reader.ReadLine());
+                        Owner.IncludeArtist = Convert.ToBoolean(reader.ReadLine());
+                        Owner.StripFolderNames = Convert.ToBoolean(reader.ReadLine());
+                        Owner.StripSharedText = Convert.ToBoolean(reader.ReadLine());
+                        Owner.FolderNameCount = Convert.ToInt32(reader.ReadLine()) + 1;
                         var verification = Owner.myVerification;
                         var features = new string[] { EmbeddedStringTable.ReadString(4237) };
                         // The six option lines reach the option controls only when the license
                         // check passes for the listed feature; otherwise they are passed over.
                         if (verification.IsLicensed(features)) {
-                            Owner.caseSensitiveCheckBox.IsChecked = Owner.IncludeHidden;
-                            Owner.ignoreCase.IsChecked = Owner.IncludeSystem;
-                            Owner.includeSubfolders.IsChecked = Owner.IncludeArchives;
-                            Owner.hiddenCheckBox.IsChecked = Owner.MatchCase;
-                            Owner.systemCheckBox.IsChecked = Owner.WholeWord;
-                            Owner.sortComboBox.SelectedIndex = Owner.MatchLimit - 1;
+                            Owner.caseSensitiveCheckBox.IsChecked = Owner.IncludeTitle;
+                            Owner.ignoreCase.IsChecked = Owner.IncludeAlbum;
+                            Owner.includeSubfolders.IsChecked = Owner.IncludeArtist;
+                            Owner.hiddenCheckBox.IsChecked = Owner.StripFolderNames;
+                            Owner.systemCheckBox.IsChecked = Owner.StripSharedText;
+                            Owner.sortComboBox.SelectedIndex = Owner.FolderNameCount - 1;
                         }
 
                         Owner.extensionsListBox.Items.Clear();
-                        Owner.ExcludeTerms = new List<string>();
+                        Owner.ListedFolders = new List<string>();
                         while ((line = reader.ReadLine()) != EmbeddedStringTable.ReadString(4098) && line != null) {
                             Owner.extensionsListBox.Items.Add(line);
-                            Owner.ExcludeTerms.Add(line);
+                            Owner.ListedFolders.Add(line);
                         }
                     }
 

@@ -114,9 +114,9 @@ namespace DupeTrooper
                 List<string> bn = null;
                 Dictionary<string, int> foundNameCount = new Dictionary<string, int>();
                 MediaFileEntry[] lastFileDatas = { };
-                if (MatchCase == true)
-                    bn = Utilities.LinksBaseNames(fileIndex, MatchLimit, g);
-                if (WholeWord == true)
+                if (StripFolderNames == true)
+                    bn = Utilities.LinksBaseNames(fileIndex, FolderNameCount, g);
+                if (StripSharedText == true)
                     lastFileDatas = fileIndex.EntriesByPathId.ValueOf(g).ToArray();
 
                 int i = 0;
@@ -148,7 +148,7 @@ namespace DupeTrooper
                         }
                     }
 
-                    if (MatchCase == true)
+                    if (StripFolderNames == true)
                     {
                         // Each base name is matched against the notes again and again while the
                         // score stays above 2. The resulting notes are then written back to the
@@ -165,7 +165,7 @@ namespace DupeTrooper
                             fd.Notes = notes.ToString();
                         }
                     }
-                    if (WholeWord == true)
+                    if (StripSharedText == true)
                     {
                         // The current entry is compared with every earlier entry in the group.
                         // Each shared string that scores 7 or more is recorded once, with a count
@@ -193,7 +193,7 @@ namespace DupeTrooper
                 }
 
 
-                if (WholeWord == true)
+                if (StripSharedText == true)
                 {
                     // Each recorded string is counted once for every entry in the group whose
                     // notes contain it.
@@ -274,7 +274,7 @@ namespace DupeTrooper
                 // Notes always restarts from the file name, so running this again does not build
                 // on earlier cleaning.
                 fData.Notes = Utilities.RemoveRedundantSpaces(fData.FileName);
-                foreach (String s in excludeList)
+                foreach (String s in excludeWords)
                 {
                     // A word is removed only while the notes are at least 3 characters longer than
                     // it. For example, a 4-letter word needs notes of 7 or more. The check is made
@@ -289,12 +289,12 @@ namespace DupeTrooper
 
                 // Source is built from Tags, without the length guard, when any of the three
                 // include options is on and Tags exists.
-                if (IncludeHidden == true || IncludeSystem == true || IncludeArchives == true)
+                if (IncludeTitle == true || IncludeAlbum == true || IncludeArtist == true)
                 {
                     if (fData.Tags != null)
                     {
                         fData.Source = Utilities.RemoveRedundantSpaces(fData.Tags);
-                        foreach (String s in excludeList)
+                        foreach (String s in excludeWords)
                         {
                             fData.Source = fData.Source.Replace(s, "");
                         }

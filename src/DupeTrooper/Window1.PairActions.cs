@@ -154,9 +154,9 @@ namespace DupeTrooper
                     using (StreamWriter sw = new StreamWriter(stream))
                     {
                         // Layout: the index data, then the entries, then the records, then the
-                        // settings with the include terms, then the view and flag values with the
-                        // exclude terms. Each list ends with the marker line that FileLoader reads
-                        // up to, so that it knows where the variable-length part stops.
+                        // settings with the listed extensions, then the slider and flag values with
+                        // the listed folders. Each list ends with the marker line that FileLoader
+                        // reads up to, so that it knows where the variable-length part stops.
                         fileIndex.Save(sw);
 
                         foreach (MediaFileEntry pc in entriesById.Values)
@@ -170,29 +170,29 @@ namespace DupeTrooper
                         sw.WriteLine(EmbeddedStringTable.ReadString(4016));
 
                         sw.WriteLine(selectedIndex.ToString());
-                        sw.WriteLine(SourceFolder);
-                        sw.WriteLine(TargetFolder);
-                        sw.WriteLine(FileFilter);
+                        sw.WriteLine(ExtensionListFile);
+                        sw.WriteLine(ExcludeWordsFile);
+                        sw.WriteLine(FileListFile);
 
-                        foreach (string s in IncludeTerms)
+                        foreach (string s in ListedExtensions)
                             sw.WriteLine(s);
 
                         sw.WriteLine(EmbeddedStringTable.ReadString(4047));
 
-                        sw.WriteLine(ViewTop.ToString());
-                        sw.WriteLine(ViewLeft.ToString());
+                        sw.WriteLine(MatchThreshold.ToString());
+                        sw.WriteLine(WordWidth.ToString());
                         // Booleans are written as "True" or "False", one per line, in this fixed
                         // order, as Convert.ToBoolean reads them back.
-                        sw.WriteLine(IncludeHidden);
-                        sw.WriteLine(IncludeSystem);
-                        sw.WriteLine(IncludeArchives);
-                        sw.WriteLine(MatchCase);
-                        sw.WriteLine(WholeWord);
-                        // The stored value is one less than MatchLimit; a limit of 5 is written as
-                        // 4.
-                        sw.WriteLine(MatchLimit - 1);
+                        sw.WriteLine(IncludeTitle);
+                        sw.WriteLine(IncludeAlbum);
+                        sw.WriteLine(IncludeArtist);
+                        sw.WriteLine(StripFolderNames);
+                        sw.WriteLine(StripSharedText);
+                        // The stored value is one less than FolderNameCount; a count of 5 is
+                        // written as 4.
+                        sw.WriteLine(FolderNameCount - 1);
 
-                        foreach (string s in ExcludeTerms)
+                        foreach (string s in ListedFolders)
                             sw.WriteLine(s);
 
                         sw.WriteLine(EmbeddedStringTable.ReadString(4098));

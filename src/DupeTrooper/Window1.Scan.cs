@@ -1,7 +1,7 @@
 /*
  * Finds duplicate files in several stages. It builds a fresh PathContainer from the folders in
- * extensionsListBox and from the lines of the FileFilter file. Three passes (NormalizeEntries,
- * FindNearDuplicates when MatchCase or WholeWord is set, and FindSimilarPairs) each start
+ * extensionsListBox and from the lines of the FileListFile file. Three passes (NormalizeEntries,
+ * FindNearDuplicates when StripFolderNames or StripSharedText is set, and FindSimilarPairs) each start
  * outerStep threads and wait for all of them. Between the second and third pass, every pair inside
  * each childIdsByParent group is checked with FilesEqual, and each equal pair is stored as a
  * FileRecord with ratio 100. The results are then sorted into Items, IsMarked and Name are carried
@@ -45,10 +45,10 @@ namespace DupeTrooper
         foreach (object folder in extensionsListBox.Items)
         {
           bool addFolder = true;
-          // Only when includeHidden is set, a folder inside another listed folder is skipped. For
+          // Only when scanSubfolders is set, a folder inside another listed folder is skipped. For
           // example, C:\A\B is not scanned when C:\A is listed, so its files aren't added twice;
           // C:\AB still is.
-          if (includeHidden)
+          if (scanSubfolders)
           {
             foreach (object otherFolder in extensionsListBox.Items)
             {
@@ -61,21 +61,21 @@ namespace DupeTrooper
           if (addFolder) CollectFiles(folder as string, fileIndex, ref songIndex);
         }
 
-        if (File.Exists(FileFilter))
+        if (File.Exists(FileListFile))
         {
-          using (StreamReader reader = new StreamReader(FileFilter))
+          using (StreamReader reader = new StreamReader(FileListFile))
           {
             string line;
             while ((line = reader.ReadLine()) != null)
             {
               if (line != "")
               {
-                // An empty dirsList accepts every extension. Otherwise the line's extension,
-                // passed through KeepSafeCharacters, must be in dirsList, and each accepted line
+                // An empty extensions list accepts every extension. Otherwise the line's extension,
+                // passed through KeepSafeCharacters, must be in extensions, and each accepted line
                 // takes the next songIndex.
-                if (dirsList.Count == 0 || dirsList.Contains(StringFilters.KeepSafeCharacters(Path.GetExtension(line))))
+                if (extensions.Count == 0 || extensions.Contains(StringFilters.KeepSafeCharacters(Path.GetExtension(line))))
                 {
-                  OnFileProcessed(new MediaFileEntry(songIndex++, fileIndex, line, IncludeHidden, IncludeSystem, IncludeArchives));
+                  OnFileProcessed(new MediaFileEntry(songIndex++, fileIndex, line, IncludeTitle, IncludeAlbum, IncludeArtist));
                 }
               }
             }
@@ -105,7 +105,7 @@ namespace DupeTrooper
         // Check the arrivals array and wait for necessary threads to complete.
         foreach (ManualResetEvent wait in resetEvents) wait.WaitOne();
 
-        if (MatchCase || WholeWord)
+        if (StripFolderNames || StripSharedText)
         {
           // This snapshot of the keys gives the near-duplicate pass a fixed array to work through.
           fileIds = fileIndex.EntriesByPathId.Keys.ToArray<Guid>();

@@ -17,27 +17,27 @@ namespace DupeTrooper {
             this.cancelButton.Focus();
             this.advancedTab.IsEnabled = true;
             this.aboutTab.IsEnabled = false;
-            this.ViewTop = System.Convert.ToInt32(this.matchSlider.Value);
-            this.ViewLeft = System.Convert.ToInt32(this.levelSlider.Value);
-            this.includeHidden = ((bool)(this.recursiveCheckBox.IsChecked));
-            this.SourceFolder = this.folderFilter.Text;
-            this.TargetFolder = this.excludeWordsTextBox.Text;
-            this.FileFilter = this.fileTextBox.Text;
+            this.MatchThreshold = System.Convert.ToInt32(this.matchSlider.Value);
+            this.WordWidth = System.Convert.ToInt32(this.levelSlider.Value);
+            this.scanSubfolders = ((bool)(this.recursiveCheckBox.IsChecked));
+            this.ExtensionListFile = this.folderFilter.Text;
+            this.ExcludeWordsFile = this.excludeWordsTextBox.Text;
+            this.FileListFile = this.fileTextBox.Text;
             this.fileEntries = new System.Collections.Generic.List<Analysis.FileRecord>();
             this.filesBySize = new MultiValueDictionary<long, Analysis.FileRecord>();
             this.knownPairs = new MultiValueDictionary<long, Analysis.FileRecord>();
             this.foldersByParent = this.entriesById;
             this.entriesById = new System.Collections.Generic.Dictionary<long, Analysis.MediaFileEntry>();
             this.childIdsByParent = new MultiValueDictionary<long, long>();
-            this.IncludeTerms = new System.Collections.Generic.List<string>();
-            this.dirsList = new System.Collections.Generic.List<string>();
+            this.ListedExtensions = new System.Collections.Generic.List<string>();
+            this.extensions = new System.Collections.Generic.List<string>();
             this.progressBar.Value = 0;
             foreach (object fo in this.dirsListBox.Items) {
-                this.dirsList.Add(fo as string);
-                this.IncludeTerms.Add(fo as string);
+                this.extensions.Add(fo as string);
+                this.ListedExtensions.Add(fo as string);
             }
-            if ((System.IO.File.Exists(this.SourceFolder))) {
-                using (System.IO.StreamReader SR = System.IO.File.OpenText(this.SourceFolder)) {
+            if ((System.IO.File.Exists(this.ExtensionListFile))) {
+                using (System.IO.StreamReader SR = System.IO.File.OpenText(this.ExtensionListFile)) {
                     string S;
                     while ((S = SR.ReadLine()) != null) {
                         if ((S.StartsWith("#") == false)) {
@@ -45,38 +45,38 @@ namespace DupeTrooper {
                                 S = S.Substring(2);
                             }
                             S = Analysis.StringFilters.KeepSafeCharacters(S);
-                            if (((S != "") && (this.dirsList.Contains(S) == false))) {
-                                this.dirsList.Add(S);
+                            if (((S != "") && (this.extensions.Contains(S) == false))) {
+                                this.extensions.Add(S);
                             }
                         }
                     }
                 }
             }
-            this.excludeList = new System.Collections.Generic.List<string>();
-            if ((System.IO.File.Exists(this.TargetFolder))) {
-                using (System.IO.StreamReader SR = System.IO.File.OpenText(this.TargetFolder)) {
+            this.excludeWords = new System.Collections.Generic.List<string>();
+            if ((System.IO.File.Exists(this.ExcludeWordsFile))) {
+                using (System.IO.StreamReader SR = System.IO.File.OpenText(this.ExcludeWordsFile)) {
                     string S;
                     while ((S = SR.ReadLine()) != null) {
                         if ((S != "")) {
                             S = S.ToLower();
-                            if ((this.excludeList.Contains(S) == false)) {
-                                this.excludeList.Add(S);
+                            if ((this.excludeWords.Contains(S) == false)) {
+                                this.excludeWords.Add(S);
                             }
                         }
                     }
                 }
             }
-            this.excludeList = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderByDescending(this.excludeList, word => word.Length));
+            this.excludeWords = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderByDescending(this.excludeWords, word => word.Length));
             this.resumeEvent = new System.Threading.AutoResetEvent(false);
-            this.IncludeHidden = ((bool)(this.caseSensitiveCheckBox.IsChecked));
-            this.IncludeSystem = ((bool)(this.ignoreCase.IsChecked));
-            this.IncludeArchives = ((bool)(this.includeSubfolders.IsChecked));
-            this.MatchCase = ((bool)(this.hiddenCheckBox.IsChecked));
-            this.WholeWord = ((bool)(this.systemCheckBox.IsChecked));
-            this.MatchLimit = (this.sortComboBox.SelectedIndex + 1);
-            this.ExcludeTerms = new System.Collections.Generic.List<string>();
+            this.IncludeTitle = ((bool)(this.caseSensitiveCheckBox.IsChecked));
+            this.IncludeAlbum = ((bool)(this.ignoreCase.IsChecked));
+            this.IncludeArtist = ((bool)(this.includeSubfolders.IsChecked));
+            this.StripFolderNames = ((bool)(this.hiddenCheckBox.IsChecked));
+            this.StripSharedText = ((bool)(this.systemCheckBox.IsChecked));
+            this.FolderNameCount = (this.sortComboBox.SelectedIndex + 1);
+            this.ListedFolders = new System.Collections.Generic.List<string>();
             foreach (object p in this.extensionsListBox.Items) {
-                this.ExcludeTerms.Add(p as string);
+                this.ListedFolders.Add(p as string);
             }
             System.Threading.Thread scanThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.FindDuplicatePairs));
             scanThread.IsBackground = true;

@@ -77,7 +77,7 @@ namespace DupeTrooper {
                     // The Source strings take part only when at least one of the three include
                     // flags is on; each available combination is scored and the highest ratio
                     // wins.
-                    if (IncludeHidden || IncludeSystem || IncludeArchives) {
+                    if (IncludeTitle || IncludeAlbum || IncludeArtist) {
                         if (left.Source != null) {
                             int leftSourceRatio = ComputeSimilarity(left.Source, right.Notes);
                             if (leftSourceRatio > ratio) {
@@ -102,9 +102,9 @@ namespace DupeTrooper {
                             }
                         }
                     }
-                    // The threshold is strict: with ViewTop at 80, a ratio of exactly 80 is not
-                    // recorded.
-                    if (ratio > ViewTop) {
+                    // The threshold is strict: with MatchThreshold at 80, a ratio of exactly 80 is
+                    // not recorded.
+                    if (ratio > MatchThreshold) {
                         lock (fileEntries) {
                             bool known = false;
                             // A pair is skipped when knownPairs already lists a record for the
@@ -154,20 +154,20 @@ namespace DupeTrooper {
             int length = 0;
             float total = 0f;
             // Runs are pulled out longest first until the longest remaining run is no longer than
-            // ViewLeft; that last short run is also cut, but it is not counted.
+            // WordWidth; that last short run is also cut, but it is not counted.
             do {
                 length = ExtractLongestMatch(firstLinked, secondLinked);
-                if (length > ViewLeft) {
+                if (length > WordWidth) {
                     matchLengths.Add(length);
                     total += length;
                 }
-            } while (length > ViewLeft);
-            // When no run beats ViewLeft the score is 0, which also keeps the division below from
+            } while (length > WordWidth);
+            // When no run beats WordWidth the score is 0, which also keeps the division below from
             // seeing a zero total.
             if (total == 0f) {
                 return 0;
             }
-            // Example with ViewLeft 1, "abcdef" and "abcxef": runs "abc" (3) and "ef" (2) give
+            // Example with WordWidth 1, "abcdef" and "abcxef": runs "abc" (3) and "ef" (2) give
             // total 5, coverage 5*2/12 ≈ 0.833, fragmentation 1 - 1/5 = 0.8, and a score of about
             // 66.7, which rounds to 67.
             float coverage = total * 2f / (first.Length + second.Length);
@@ -289,21 +289,21 @@ namespace DupeTrooper {
                 // With no extensions listed every file in the folder is taken; otherwise one
                 // search runs per extension, with the pattern built from a table prefix plus the
                 // extension.
-                if (dirsList.Count == 0) {
+                if (extensions.Count == 0) {
                     foreach (string file in Directory.GetFiles(folder)) {
                         // nextId is passed by reference through the recursion, so ids stay unique
                         // and consecutive across all folders under one container.
-                        OnFileProcessed(new MediaFileEntry(nextId++, container, file, IncludeHidden, IncludeSystem, IncludeArchives));
+                        OnFileProcessed(new MediaFileEntry(nextId++, container, file, IncludeTitle, IncludeAlbum, IncludeArtist));
                     }
                 } else {
-                    foreach (string extension in dirsList) {
+                    foreach (string extension in extensions) {
                         foreach (string file in Directory.GetFiles(folder, EmbeddedStringTable.ReadString(1323) + extension)) {
-                            OnFileProcessed(new MediaFileEntry(nextId++, container, file, IncludeHidden, IncludeSystem, IncludeArchives));
+                            OnFileProcessed(new MediaFileEntry(nextId++, container, file, IncludeTitle, IncludeAlbum, IncludeArtist));
                         }
                     }
                 }
-                // The includeHidden field decides whether subfolders are searched recursively.
-                if (includeHidden) {
+                // The scanSubfolders field decides whether subfolders are searched recursively.
+                if (scanSubfolders) {
                     foreach (string subFolder in Directory.GetDirectories(folder)) {
                         CollectFiles(subFolder, container, ref nextId);
                     }
