@@ -2,7 +2,7 @@
  * Exports the compared pairs to a report file, saves one option, turns dropped files into folders,
  * opens help links, and rebuilds the pair list around one file of the current pair. The export
  * writes a header and then two rows per pair, one for each file, looking each file up in
- * entriesById. The regroup handler replaces Items with one group from filesBySize. Before doing
+ * entriesById. The regroup handler replaces Items with one group from pairsByEntryId. Before doing
  * that, it stores the old list and position in pendingFiles and pendingGroupIndex, and it keeps
  * the two toggles from both being checked at once.
  */
@@ -248,7 +248,7 @@ namespace DupeTrooper
                 this.LastToggle.IsChecked = false;
             }
 
-            HashSet<FileRecord> group = this.filesBySize.ValueOf(this.anchorFileId.Value);
+            HashSet<FileRecord> group = this.pairsByEntryId.ValueOf(this.anchorFileId.Value);
 
             // The group is ordered by SelectRank with the highest first, then copied into a new
             // list so the pending list saved above is left unchanged.

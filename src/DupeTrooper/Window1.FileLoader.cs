@@ -76,14 +76,14 @@ namespace DupeTrooper {
                             // Dictionary.Add throws on a repeated key, which reaches the catch
                             // below and discards the whole load.
                             Owner.entriesById.Add(entry.EntryId, entry);
-                            Owner.childIdsByParent.Add(entry.FileSize, entry.EntryId);
+                            Owner.entryIdsBySize.Add(entry.FileSize, entry.EntryId);
                         }
 
                         while ((line = reader.ReadLine()) != EmbeddedStringTable.ReadString(4016) && line != null) {
                             var record = new FileRecord(line);
                             Owner.Items.Add(record);
-                            Owner.filesBySize.Add(record.FirstId, record);
-                            Owner.filesBySize.Add(record.SecondId, record);
+                            Owner.pairsByEntryId.Add(record.FirstId, record);
+                            Owner.pairsByEntryId.Add(record.SecondId, record);
                         }
 
                         // These single-value lines must come in exactly this order; a non-numeric
@@ -144,11 +144,11 @@ namespace DupeTrooper {
             }
 
             private void ResetCollections() {
-                Owner.fileEntries = new List<FileRecord>();
-                Owner.filesBySize = new MultiValueDictionary<long, FileRecord>();
+                Owner.foundPairs = new List<FileRecord>();
+                Owner.pairsByEntryId = new MultiValueDictionary<long, FileRecord>();
                 Owner.knownPairs = new MultiValueDictionary<long, FileRecord>();
                 Owner.entriesById = new Dictionary<long, MediaFileEntry>();
-                Owner.childIdsByParent = new MultiValueDictionary<long, long>();
+                Owner.entryIdsBySize = new MultiValueDictionary<long, long>();
                 Owner.Items = new List<FileRecord>();
             }
         }

@@ -124,12 +124,12 @@ namespace DupeTrooper
             encodingComboBox.SelectedIndex = 0;
             actionModeBox.SelectedIndex = 0;
             // New instances are assigned here instead of clearing the existing ones.
-            fileEntries = new List<FileRecord>();
-            filesBySize = new MultiValueDictionary<long, FileRecord>();
+            foundPairs = new List<FileRecord>();
+            pairsByEntryId = new MultiValueDictionary<long, FileRecord>();
             knownPairs = new MultiValueDictionary<long, FileRecord>();
             Items = new List<FileRecord>();
             entriesById = new Dictionary<long, MediaFileEntry>();
-            childIdsByParent = new MultiValueDictionary<long, long>();
+            entryIdsBySize = new MultiValueDictionary<long, long>();
         }
     }
 

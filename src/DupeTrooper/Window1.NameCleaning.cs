@@ -107,9 +107,9 @@ namespace DupeTrooper
             int count = localStartIndex;
             // Each worker takes every outerStep-th path id. For example, start 1 with step 4
             // visits 1, 5, 9 and so on.
-            while (count < fileIds.Length)
+            while (count < pathIds.Length)
             {
-                Guid g = fileIds[count];
+                Guid g = pathIds[count];
 
                 List<string> bn = null;
                 Dictionary<string, int> foundNameCount = new Dictionary<string, int>();

@@ -46,10 +46,10 @@ namespace DupeTrooper
                     dupe.SwapSides();
                 }
 
-                // Each toggle is enabled only when filesBySize lists more than one record under
+                // Each toggle is enabled only when pairsByEntryId lists more than one record under
                 // that file's key.
-                FirstToggle.IsEnabled = filesBySize.ValueOf(dupe.FirstId).Count() > 1;
-                LastToggle.IsEnabled = filesBySize.ValueOf(dupe.SecondId).Count() > 1;
+                FirstToggle.IsEnabled = pairsByEntryId.ValueOf(dupe.FirstId).Count() > 1;
+                LastToggle.IsEnabled = pairsByEntryId.ValueOf(dupe.SecondId).Count() > 1;
                 UpdateImages();
                 autoScrollCheckBox.IsChecked = dupe.IsMarked;
                 titleLabel.Content = dupe.Name;

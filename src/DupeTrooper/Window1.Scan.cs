@@ -3,7 +3,7 @@
  * extensionsListBox and from the lines of the FileListFile file. Three passes (NormalizeEntries,
  * FindNearDuplicates when StripFolderNames or StripSharedText is set, and FindSimilarPairs) each start
  * outerStep threads and wait for all of them. Between the second and third pass, every pair inside
- * each childIdsByParent group is checked with FilesEqual, and each equal pair is stored as a
+ * each entryIdsBySize group is checked with FilesEqual, and each equal pair is stored as a
  * FileRecord with ratio 100. The results are then sorted into Items, IsMarked and Name are carried
  * over from the previous Items, and all UI work is passed through Dispatcher.Invoke.
  */
@@ -40,7 +40,7 @@ namespace DupeTrooper
 
         // Ids start again at 0 on every run, so an id from an earlier run can't be compared
         // directly with a new one.
-        long songIndex = 0;
+        long nextId = 0;
 
         foreach (object folder in extensionsListBox.Items)
         {
@@ -58,7 +58,7 @@ namespace DupeTrooper
               }
             }
           }
-          if (addFolder) CollectFiles(folder as string, fileIndex, ref songIndex);
+          if (addFolder) CollectFiles(folder as string, fileIndex, ref nextId);
         }
 
         if (File.Exists(FileListFile))
@@ -72,10 +72,10 @@ namespace DupeTrooper
               {
                 // An empty extensions list accepts every extension. Otherwise the line's extension,
                 // passed through KeepSafeCharacters, must be in extensions, and each accepted line
-                // takes the next songIndex.
+                // takes the next id.
                 if (extensions.Count == 0 || extensions.Contains(StringFilters.KeepSafeCharacters(Path.GetExtension(line))))
                 {
-                  OnFileProcessed(new MediaFileEntry(songIndex++, fileIndex, line, IncludeTitle, IncludeAlbum, IncludeArtist));
+                  OnFileProcessed(new MediaFileEntry(nextId++, fileIndex, line, IncludeTitle, IncludeAlbum, IncludeArtist));
                 }
               }
             }
@@ -108,7 +108,7 @@ namespace DupeTrooper
         if (StripFolderNames || StripSharedText)
         {
           // This snapshot of the keys gives the near-duplicate pass a fixed array to work through.
-          fileIds = fileIndex.EntriesByPathId.Keys.ToArray<Guid>();
+          pathIds = fileIndex.EntriesByPathId.Keys.ToArray<Guid>();
           startIndex = 0;
           progressCount = 0;
           Dispatcher.Invoke(new Action(InitializeProgress));
@@ -130,19 +130,19 @@ namespace DupeTrooper
         }
 
         progress.pageCount = 0;
-        MultiValueDictionary<long, long> mvdDups1 = new MultiValueDictionary<long, long>();
+        MultiValueDictionary<long, long> sameSizeIds = new MultiValueDictionary<long, long>();
         // Groups with one member can't form a pair, so they are left out.
-        foreach (long song1Index in childIdsByParent.Keys)
+        foreach (long size in entryIdsBySize.Keys)
         {
-          int hashsizeWithDups = childIdsByParent.ValueOf(song1Index).Count;
-          if (hashsizeWithDups > 1)
+          int groupSize = entryIdsBySize.ValueOf(size).Count;
+          if (groupSize > 1)
           {
             // A group of n members needs n(n-1)/2 compares. For example, 4 members need 6.
-            progress.pageCount += (hashsizeWithDups * (hashsizeWithDups - 1)) / 2; //// this is formula to get # of compares
-            foreach (long song2Index in childIdsByParent.ValueOf(song1Index))
+            progress.pageCount += (groupSize * (groupSize - 1)) / 2; //// this is formula to get # of compares
+            foreach (long entryId in entryIdsBySize.ValueOf(size))
             {
-              //// set a list of possible dupes > mvdDups1
-              mvdDups1.Add(song1Index, song2Index);
+              //// set a list of possible dupes > sameSizeIds
+              sameSizeIds.Add(size, entryId);
             }
           }
         }
@@ -151,10 +151,10 @@ namespace DupeTrooper
         searchStartTime = DateTime.Now;
         lastUpdate = DateTime.Now.AddMilliseconds(1000);
 
-        foreach (long song1Index in mvdDups1.Keys)
+        foreach (long size in sameSizeIds.Keys)
         {
           // The values are a HashSet, so repeated ids within a group count only once.
-          HashSet<long> possibleDups = mvdDups1.ValueOf(song1Index); //// make a one-d array from this hashset so we can loop through
+          HashSet<long> possibleDups = sameSizeIds.ValueOf(size); //// make a one-d array from this hashset so we can loop through
           long[] arrPossibleDups = possibleDups.ToArray<long>();
           // With a < b, each unordered pair is compared exactly once, and no file is compared with
           // itself.
@@ -172,7 +172,7 @@ namespace DupeTrooper
               MediaFileEntry song2 = entriesById[arrPossibleDups[b]];
 
               // When FilesEqual holds for both full paths, the pair is stored under both ids in
-              // filesBySize but only under the first id in knownPairs.
+              // pairsByEntryId but only under the first id in knownPairs.
               if (FilesEqual(song1.FullKey(), song2.FullKey()))
               {
                 FileRecord obj = new FileRecord();
@@ -180,9 +180,9 @@ namespace DupeTrooper
                 obj.SecondId = song2.EntryId;
                 obj.Ratio = 100.0;
                 obj.IsIdentical = true;
-                fileEntries.Add(obj);
-                filesBySize.Add(song1.EntryId, obj);
-                filesBySize.Add(song2.EntryId, obj);
+                foundPairs.Add(obj);
+                pairsByEntryId.Add(song1.EntryId, obj);
+                pairsByEntryId.Add(song2.EntryId, obj);
                 knownPairs.Add(song1.EntryId, obj);
               }
               progressCount++;   /////// for progbar
@@ -214,26 +214,26 @@ namespace DupeTrooper
 
         Dispatcher.Invoke(new Action(ShowIdleStatus));
         // The highest SelectValue comes first.
-        IOrderedEnumerable<FileRecord> sortedDupes = fileEntries.OrderByDescending(SelectValue);
+        IOrderedEnumerable<FileRecord> sortedDupes = foundPairs.OrderByDescending(SelectValue);
         // The previous Items are kept so that user choices can be copied onto the new results.
-        List<FileRecord> xx1 = Items;
+        List<FileRecord> previousItems = Items;
         Items = new List<FileRecord>();
         foreach (FileRecord obj in sortedDupes)
         {
           Items.Add(obj);
         }
 
-        if (xx1 != null)
+        if (previousItems != null)
         {
-          foreach (FileRecord obj in xx1)
+          foreach (FileRecord obj in previousItems)
           {
-            // Old ids are resolved through foldersByParent and new ids through entriesById, and
+            // Old ids are resolved through previousEntriesById and new ids through entriesById, and
             // items are matched by full paths in either order, because ids are renumbered on each
             // run.
             if (obj.IsMarked)   /// active item
             {
-              string s1 = foldersByParent[obj.FirstId].FullKey();
-              string s2 = foldersByParent[obj.SecondId].FullKey();
+              string s1 = previousEntriesById[obj.FirstId].FullKey();
+              string s2 = previousEntriesById[obj.SecondId].FullKey();
               foreach (FileRecord obj2 in Items)
               {
                 string s3 = entriesById[obj2.FirstId].FullKey();
@@ -247,9 +247,9 @@ namespace DupeTrooper
             }
           }
         }
-        // foldersByParent is cleared after the carry-over, so this block can't use it again until
+        // previousEntriesById is cleared after the carry-over, so this block can't use it again until
         // it is set again.
-        foldersByParent = null;
+        previousEntriesById = null;
         Dispatcher.Invoke(new Action(ResetControls));
         // If there are results, progress is reported; otherwise the info message is shown.
         if (Items.Count() > 0) { ReportProgress(0); }

@@ -23,12 +23,12 @@ namespace DupeTrooper {
             this.ExtensionListFile = this.folderFilter.Text;
             this.ExcludeWordsFile = this.excludeWordsTextBox.Text;
             this.FileListFile = this.fileTextBox.Text;
-            this.fileEntries = new System.Collections.Generic.List<Analysis.FileRecord>();
-            this.filesBySize = new MultiValueDictionary<long, Analysis.FileRecord>();
+            this.foundPairs = new System.Collections.Generic.List<Analysis.FileRecord>();
+            this.pairsByEntryId = new MultiValueDictionary<long, Analysis.FileRecord>();
             this.knownPairs = new MultiValueDictionary<long, Analysis.FileRecord>();
-            this.foldersByParent = this.entriesById;
+            this.previousEntriesById = this.entriesById;
             this.entriesById = new System.Collections.Generic.Dictionary<long, Analysis.MediaFileEntry>();
-            this.childIdsByParent = new MultiValueDictionary<long, long>();
+            this.entryIdsBySize = new MultiValueDictionary<long, long>();
             this.ListedExtensions = new System.Collections.Generic.List<string>();
             this.extensions = new System.Collections.Generic.List<string>();
             this.progressBar.Value = 0;
@@ -86,7 +86,7 @@ namespace DupeTrooper {
         private void OnFileProcessed(Analysis.MediaFileEntry e) {
             this.entriesById[e.EntryId] = e;
             if ((e.FileSize > 0L)) {
-                this.childIdsByParent.Add(e.FileSize, e.EntryId);
+                this.entryIdsBySize.Add(e.FileSize, e.EntryId);
             }
             if (((this.entriesById.Count % 100) 
                         == 0)) {

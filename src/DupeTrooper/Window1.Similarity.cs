@@ -105,7 +105,7 @@ namespace DupeTrooper {
                     // The threshold is strict: with MatchThreshold at 80, a ratio of exactly 80 is
                     // not recorded.
                     if (ratio > MatchThreshold) {
-                        lock (fileEntries) {
+                        lock (foundPairs) {
                             bool known = false;
                             // A pair is skipped when knownPairs already lists a record for the
                             // left id whose SecondId holds the right id.
@@ -124,11 +124,11 @@ namespace DupeTrooper {
                                 pair.SecondId = right.EntryId;
                                 pair.Ratio = ratio;
                                 pair.IsTagMatch = usedSource;
-                                fileEntries.Add(pair);
+                                foundPairs.Add(pair);
                                 // The new pair is indexed under both entry ids, so it can be
                                 // reached from either file.
-                                filesBySize.Add(left.EntryId, pair);
-                                filesBySize.Add(right.EntryId, pair);
+                                pairsByEntryId.Add(left.EntryId, pair);
+                                pairsByEntryId.Add(right.EntryId, pair);
                             }
                         }
                     }

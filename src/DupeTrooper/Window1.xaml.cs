@@ -33,8 +33,8 @@ namespace DupeTrooper
         private const string FiltersListStopMarker = "FILTERSLISTSTOP";
         private const string DirsListStopMarker = "DIRSLISTSTOP";
 
-        private List<FileRecord> fileEntries;
-        private MultiValueDictionary<long, FileRecord> filesBySize;
+        private List<FileRecord> foundPairs;
+        private MultiValueDictionary<long, FileRecord> pairsByEntryId;
         private MultiValueDictionary<long, FileRecord> knownPairs;
         private ManualResetEvent StopEvent;
         private int MatchThreshold;
@@ -58,10 +58,10 @@ namespace DupeTrooper
         private List<string> ListedFolders;
         private List<string> excludeWords;
         private DateTime lastUpdate;
-        private Dictionary<long, MediaFileEntry> foldersByParent;
-        private MultiValueDictionary<long, long> childIdsByParent;
+        private Dictionary<long, MediaFileEntry> previousEntriesById;
+        private MultiValueDictionary<long, long> entryIdsBySize;
         private PathContainer fileIndex;
-        private Guid[] fileIds;
+        private Guid[] pathIds;
         private List<TimeSpan> timings;
         private int pendingGroupIndex;
         private List<FileRecord> pendingFiles;
