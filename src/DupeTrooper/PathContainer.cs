@@ -24,7 +24,7 @@ namespace DupeTrooper
             /// Created only on first access, so leaf nodes never allocate a map.
             /// </summary>
             private Dictionary<System.String, System.Guid> children;
-            private String fullPath;
+            private String lowerName;
             /// <summary>
             /// A new Guid is made for each node; Load overwrites it with the saved one.
             /// </summary>
@@ -52,7 +52,7 @@ namespace DupeTrooper
                 }
             }
 
-            internal String FullPath
+            internal String LowerName
             {
 				get
 				{
@@ -60,11 +60,11 @@ namespace DupeTrooper
 					// computed once under a lock.
 					lock (this)
 					{
-                        if (fullPath == null)
+                        if (lowerName == null)
                         {
-                            fullPath = Name.ToLowerInvariant();
+                            lowerName = Name.ToLowerInvariant();
                         }
-						return fullPath;
+						return lowerName;
 					}
 				}
             }
@@ -207,7 +207,7 @@ namespace DupeTrooper
             // returns an empty list.
             while (count-- > 0 && current != null)
             {
-                dirs.Add(current.FullPath);
+                dirs.Add(current.LowerName);
                 current = (current.ParentId == System.Guid.Empty) ? null : nodes[current.ParentId];
             }
             return dirs;

@@ -263,11 +263,11 @@ namespace DupeTrooper
 
             this.selectedIndex = 0;
             // The slider's range follows the new group size, so a group of 4 files gives a range
-            // of 0 to 3. Both the slider value and selectedIndex are 0, so OnThresholdChanged
+            // of 0 to 3. Both the slider value and selectedIndex are 0, so SetSliderPosition
             // receives 0.
             this.PositionSlider.Maximum = this.Items.Count() - 1;
             this.PositionSlider.Value = 0;
-            this.OnThresholdChanged(this.PositionSlider.Value - this.selectedIndex);
+            this.SetSliderPosition(this.PositionSlider.Value - this.selectedIndex);
             this.UpdateImages();
         }
     }

@@ -31,8 +31,8 @@ namespace DupeTrooper {
                 owner.elapsedLabel2.Content = owner.FormatElapsed(DateTime.Now - owner.searchStartTime);
 
                 // Estimates remaining seconds as the work left divided by the work done since
-                // elapsedTicks, scaled by Source.pageIndex over 1000.
-                var lastSpan = new TimeSpan(0, 0, 0, Convert.ToInt32((owner.progressBar.Maximum - PageIndex) / (PageIndex - owner.elapsedTicks) * (Source.pageIndex / 1000)));
+                // lastBarValue, scaled by Source.updateInterval over 1000.
+                var lastSpan = new TimeSpan(0, 0, 0, Convert.ToInt32((owner.progressBar.Maximum - PageIndex) / (PageIndex - owner.lastBarValue) * (Source.updateInterval / 1000)));
                 owner.timings.Add(lastSpan);
                 // Only the 15 newest estimates are kept, so the average follows recent speed.
                 if (owner.timings.Count > 15) {
@@ -59,7 +59,7 @@ namespace DupeTrooper {
                     // Both group toggles go off first, so the earlier session's list is handed
                     // back before it is dropped; starting from empty collections keeps its
                     // entries out of the loaded one.
-                    Owner.ClearResults(null, null);
+                    Owner.UngroupResults(null, null);
                     ResetCollections();
 
                     int progress;

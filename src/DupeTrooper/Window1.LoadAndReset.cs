@@ -36,11 +36,11 @@ namespace DupeTrooper
             f.AddExtension = true;
             f.CheckFileExists = true;
             f.CheckPathExists = true;
-            f.Title = Properties.Resources.FolderForUnitMatch;
-            f.Filter = Properties.Resources.ScanFileFilter;
+            f.Title = Properties.Resources.OpenSessionTitle;
+            f.Filter = Properties.Resources.SessionFileFilter;
             f.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyComputer);
             f.Multiselect = false;
-            f.DefaultExt = Properties.Resources._MyComputer_;
+            f.DefaultExt = Properties.Resources.SessionExtension;
             // Cancelling or closing the dialog starts no scan.
             if (f.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
@@ -48,11 +48,10 @@ namespace DupeTrooper
             }
         }
 
-        void StartScan(string Folder)
+        void StartScan(string path)
         {
-            // The parameter is named Folder, but button9_Click passes it a single file name.
             FileLoader loader = new FileLoader();
-            loader.FilePath = Folder;
+            loader.FilePath = path;
             loader.Owner = this;
             ResetStatistics();
             // Dispatcher.Invoke runs LoadData synchronously on this window's dispatcher, so the
@@ -103,7 +102,7 @@ namespace DupeTrooper
 
         void ResetForm()
         {
-            ClearResults(null, null);
+            UngroupResults(null, null);
             optionsTab.IsSelected = true;
             ResetStatistics();
             browseButton3.Focus();

@@ -73,7 +73,7 @@ namespace DupeTrooper
             this.Dispatcher.Invoke(new Action(state.RunLicenseVerification), new object[0]);
         }
 
-        private void OnThresholdChanged(double value)
+        private void SetSliderPosition(double value)
         {
             // Setting the slider raises its ValueChanged handler only when the value really
             // changes. The else branch calls the handler directly, so the update also runs for an

@@ -150,7 +150,7 @@ namespace DupeTrooper
         /// so Items is the whole list again. Items and entriesById stay, since a scan carries
         /// marks over.
         /// </summary>
-        private void ClearResults(object sender, RoutedEventArgs e)
+        private void UngroupResults(object sender, RoutedEventArgs e)
         {
             FirstToggle.IsChecked = false;
             LastToggle.IsChecked = false;
@@ -169,7 +169,7 @@ namespace DupeTrooper
         /// <summary>
         /// Shows how many listed pairs name a file that no longer exists, or nothing when none do.
         /// </summary>
-        private void ReportErrors(object sender, RoutedEventArgs e)
+        private void ReportMissingFiles(object sender, RoutedEventArgs e)
         {
             int missing = Items.Count(pair => !File.Exists(entriesById[pair.FirstId].FullKey()) || !File.Exists(entriesById[pair.SecondId].FullKey()));
             subtitleLabel.Content = missing == 0 ? "" : string.Format("{0} of {1} pairs name a file that no longer exists", missing, Items.Count);

@@ -49,7 +49,7 @@ namespace DupeTrooper
         {
             this.startIndex = 0;
             this.progressCount = 0;
-            this.elapsedTicks = 0;
+            this.lastBarValue = 0;
             this.timings = new List<TimeSpan>();
             this.searchStartTime = DateTime.Now;
         }
@@ -222,18 +222,18 @@ namespace DupeTrooper
                 this.owner.PositionSlider.Minimum = 0.0;
                 // The starting threshold is measured back from the slider's top; with 20 records
                 // and baseIndex 5 it is 19 - 5 = 14.
-                this.owner.OnThresholdChanged(this.owner.PositionSlider.Maximum - this.baseIndex);
+                this.owner.SetSliderPosition(this.owner.PositionSlider.Maximum - this.baseIndex);
                 this.owner.footerLabel.Content = "";
                 this.owner.ignoreButton.IsEnabled = false;
                 bool? nullable = this.owner.autoScrollCheckBox.IsChecked;
-                // IsChecked has no value only in the indeterminate state, so ReportErrors runs
+                // IsChecked has no value only in the indeterminate state, so ReportMissingFiles runs
                 // when both boxes are plainly checked or unchecked.
                 if (nullable.HasValue)
                 {
                     nullable = this.owner.compactCheckBox.IsChecked;
                     if (nullable.HasValue)
                     {
-                        this.owner.ReportErrors(null, null);
+                        this.owner.ReportMissingFiles(null, null);
                     }
                 }
             }
@@ -289,11 +289,12 @@ namespace DupeTrooper
         }
 
         /// <summary>
-        /// Holds a page index and the window; RangeContext refers to it through Source.
+        /// Holds the update interval in milliseconds and the window; RangeContext refers to it
+        /// through Source.
         /// </summary>
         private sealed class PageRangeScope
         {
-            public int pageIndex;
+            public int updateInterval;
             public Window1 owner;
         }
 

@@ -10,7 +10,7 @@ namespace DupeTrooper {
                 selectedIndex = pendingGroupIndex;
                 PositionSlider.Maximum = Items.Count - 1;
                 PositionSlider.Minimum = 0d;
-                OnThresholdChanged(PositionSlider.Maximum - selectedIndex);
+                SetSliderPosition(PositionSlider.Maximum - selectedIndex);
                 UpdateImages();
             }
         }

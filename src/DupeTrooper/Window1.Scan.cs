@@ -190,10 +190,10 @@ namespace DupeTrooper
           }
         }
 
-        // This pass also resets elapsedTicks and timings.
+        // This pass also resets lastBarValue and timings.
         startIndex = 0;
         progressCount = 0;
-        elapsedTicks = 0;
+        lastBarValue = 0;
         Dispatcher.Invoke(new Action(InitializeSumProgress));
         searchStartTime = DateTime.Now;
         timings = new List<TimeSpan>();

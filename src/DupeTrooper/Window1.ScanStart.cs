@@ -10,7 +10,7 @@ namespace DupeTrooper {
     public sealed partial class Window1 : System.Windows.Window, System.ComponentModel.INotifyPropertyChanged, System.Windows.Markup.IComponentConnector {
 
         private void findDupes_Click(object sender, System.Windows.RoutedEventArgs e) {
-            this.ClearResults(null, null);
+            this.UngroupResults(null, null);
             this.startButton.IsEnabled = false;
             this.advancedTab.IsSelected = true;
             ClearDetails();

@@ -35,7 +35,7 @@ namespace DupeTrooper {
             // if the property would later return another one.
             ManualResetEvent stopEvent = StopEvent;
             resumeEvent.Set();
-            scope.pageIndex = 1000;
+            scope.updateInterval = 1000;
             // Outer indices start at startIndex and advance by outerStep, while the inner loop
             // always runs to the end, so each visited entry is compared with every later entry
             // exactly once.
@@ -50,7 +50,7 @@ namespace DupeTrooper {
                 // again for a later pass.
                 if (gate.WaitOne(0)) {
                     try {
-                        // lastUpdate is moved pageIndex milliseconds ahead after each update, so
+                        // lastUpdate is moved updateInterval milliseconds ahead after each update, so
                         // with 1000 the UI is refreshed at most about once a second.
                         if (DateTime.Now > lastUpdate) {
                             RangeContext range = new RangeContext();
@@ -61,8 +61,8 @@ namespace DupeTrooper {
                             // Dispatcher.Invoke runs Recalculate on the UI thread and waits for
                             // it, so PageIndex is read only after it has run.
                             Dispatcher.Invoke(new Action(range.Recalculate), new object[0]);
-                            elapsedTicks = range.PageIndex;
-                            lastUpdate = DateTime.Now.AddMilliseconds(scope.pageIndex);
+                            lastBarValue = range.PageIndex;
+                            lastUpdate = DateTime.Now.AddMilliseconds(scope.updateInterval);
                         }
                     } finally {
                         gate.Set();

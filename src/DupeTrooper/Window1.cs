@@ -33,10 +33,9 @@ namespace DupeTrooper {
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        void System.Windows.Markup.IComponentConnector.Connect(int e, object g) {
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object g) {
             // Each case ends in return, so exactly one field is assigned per call and no case
             // falls into the next.
-            int connectionId = e;
             switch (connectionId) {
             case (1):
                 // Id 1 is the window itself. Closing uses a CancelEventHandler, so Window_Closing

@@ -42,7 +42,7 @@ namespace DupeTrooper
         private bool scanSubfolders;
         private int startIndex;
         private int progressCount;
-        private long elapsedTicks;
+        private long lastBarValue;
         private DateTime searchStartTime;
         private string ExtensionListFile;
         private string ExcludeWordsFile;

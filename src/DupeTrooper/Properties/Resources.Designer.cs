@@ -17,21 +17,21 @@ namespace DupeTrooper.Properties {
             }
         }
         
-        internal static string FolderForUnitMatch {
+        internal static string OpenSessionTitle {
             get {
-                return ResourceManager.GetString("FolderForUnitMatch");
+                return ResourceManager.GetString("OpenSessionTitle");
             }
         }
         
-        internal static string ScanFileFilter {
+        internal static string SessionFileFilter {
             get {
-                return ResourceManager.GetString("ScanFileFilter");
+                return ResourceManager.GetString("SessionFileFilter");
             }
         }
         
-        internal static string _MyComputer_ {
+        internal static string SessionExtension {
             get {
-                return ResourceManager.GetString("_MyComputer_");
+                return ResourceManager.GetString("SessionExtension");
             }
         }
         
