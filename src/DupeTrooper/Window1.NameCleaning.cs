@@ -103,7 +103,7 @@ namespace DupeTrooper
             resumeEvent.Set();
 
             // Used as a number of milliseconds, so progress is posted at most about once a second.
-            int withinBatchCount = 1000;
+            int updateInterval = 1000;
             int count = localStartIndex;
             // Each worker takes every outerStep-th path id. For example, start 1 with step 4
             // visits 1, 5, 9 and so on.
@@ -111,11 +111,11 @@ namespace DupeTrooper
             {
                 Guid g = pathIds[count];
 
-                List<string> bn = null;
+                List<string> folderNames = null;
                 Dictionary<string, int> foundNameCount = new Dictionary<string, int>();
                 MediaFileEntry[] lastFileDatas = { };
                 if (StripFolderNames == true)
-                    bn = Utilities.LinksBaseNames(fileIndex, FolderNameCount, g);
+                    folderNames = Utilities.LinksBaseNames(fileIndex, FolderNameCount, g);
                 if (StripSharedText == true)
                     lastFileDatas = fileIndex.EntriesByPathId.ValueOf(g).ToArray();
 
@@ -139,7 +139,7 @@ namespace DupeTrooper
                                 // keep incrementing it.
                                 Interlocked.Exchange(ref state.progressValue, progressCount);
                                 this.Dispatcher.Invoke(new Action(state.UpdateElapsedProgress), new object[0]);
-                                lastUpdate = DateTime.Now.AddMilliseconds(withinBatchCount);
+                                lastUpdate = DateTime.Now.AddMilliseconds(updateInterval);
                             }
                         }
                         finally
@@ -153,7 +153,7 @@ namespace DupeTrooper
                         // Each base name is matched against the notes again and again while the
                         // score stays above 2. The resulting notes are then written back to the
                         // entry.
-                        foreach (String s in bn)
+                        foreach (String s in folderNames)
                         {
                             LinkedString notes = new LinkedString(fd.Notes);
                             LinkedString other = new LinkedString(s);
@@ -174,16 +174,16 @@ namespace DupeTrooper
                         {
                             int score = 0;
                             int diff = 7;
-                            string lcsBuilder;
+                            string matchedText;
                             // lastFileDatas is a snapshot of the same collection being enumerated,
                             // so index i refers to fd.
                             LinkedString current = new LinkedString(lastFileDatas[i].Notes);
                             LinkedString earlier = new LinkedString(lastFileDatas[s].Notes);
                             do
                             {
-                                score = ExtractLongestMatch(current, earlier, out lcsBuilder);
+                                score = ExtractLongestMatch(current, earlier, out matchedText);
                                 if (score >= diff)
-                                    if (foundNameCount.ContainsKey(lcsBuilder) == false) foundNameCount[lcsBuilder] = 0;
+                                    if (foundNameCount.ContainsKey(matchedText) == false) foundNameCount[matchedText] = 0;
                             } while (score >= diff);
                         }
                     }
@@ -244,7 +244,7 @@ namespace DupeTrooper
 
             resumeEvent.Set();
 
-            int withinBatchCount = 1000;
+            int updateInterval = 1000;
 
             int count = localStartIndex;
             while (count < entriesById.Count)
@@ -261,7 +261,7 @@ namespace DupeTrooper
                             state.progressValue = 0;
                             Interlocked.Exchange(ref state.progressValue, progressCount);
                             this.Dispatcher.Invoke(new Action(state.UpdateSumElapsed), new object[0]);
-                            lastUpdate = DateTime.Now.AddMilliseconds(withinBatchCount);
+                            lastUpdate = DateTime.Now.AddMilliseconds(updateInterval);
                         }
                     }
                     finally

@@ -51,12 +51,12 @@ namespace DupeTrooper
 
             // The record's FirstId and SecondId values are the keys of its two entries, so a record
             // whose keys are missing from entriesById throws KeyNotFoundException here.
-            MediaFileEntry p0Key = entriesById[ss.FirstId];
-            MediaFileEntry p1Key = entriesById[ss.SecondId];
+            MediaFileEntry first = entriesById[ss.FirstId];
+            MediaFileEntry second = entriesById[ss.SecondId];
 
             // The first entry's file is moved onto the second entry's path, and the file that was
             // at that path goes to the recycle bin.
-            ReplaceFileWithBackup(p0Key.FullKey(), p1Key.FullKey());
+            ReplaceFileWithBackup(first.FullKey(), second.FullKey());
 
             // Name is overwritten with the outcome marker, so the record's previous Name is lost.
             ss.Name = "Left";
@@ -75,12 +75,12 @@ namespace DupeTrooper
             CheckLicense();
             FileRecord ss = Items[selectedIndex];
 
-            MediaFileEntry p0Key = entriesById[ss.FirstId];
-            MediaFileEntry p1Key = entriesById[ss.SecondId];
+            MediaFileEntry first = entriesById[ss.FirstId];
+            MediaFileEntry second = entriesById[ss.SecondId];
 
             // Same as button4_Click with the roles swapped: the second entry's file replaces the
             // first entry's path.
-            ReplaceFileWithBackup(p1Key.FullKey(), p0Key.FullKey());
+            ReplaceFileWithBackup(second.FullKey(), first.FullKey());
 
             ss.Name = "Right";
 
@@ -93,12 +93,12 @@ namespace DupeTrooper
             UpdateComparison();
         }
 
-        void ReplaceFileWithBackup(string s0, string rp)
+        void ReplaceFileWithBackup(string source, string target)
         {
             // The recycle must come before the move, because File.Move throws IOException when the
             // destination already exists.
-            FileSystem.DeleteFile(rp, UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
-            System.IO.File.Move(s0, rp);
+            FileSystem.DeleteFile(target, UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
+            System.IO.File.Move(source, target);
         }
 
         private void shortcut2Button_Click(object sender, RoutedEventArgs e)
@@ -106,11 +106,11 @@ namespace DupeTrooper
             CheckLicense();
             FileRecord ss = Items[selectedIndex];
 
-            MediaFileEntry p0Key = entriesById[ss.FirstId];
-            MediaFileEntry p1Key = entriesById[ss.SecondId];
+            MediaFileEntry first = entriesById[ss.FirstId];
+            MediaFileEntry second = entriesById[ss.SecondId];
 
             // If either file is already gone, nothing happens, including the marker update.
-            if (System.IO.File.Exists(p0Key.FullKey()) && System.IO.File.Exists(p1Key.FullKey()))
+            if (System.IO.File.Exists(first.FullKey()) && System.IO.File.Exists(second.FullKey()))
             {
                 // The delete-right handler runs first, and only then is the shortcut written.
                 delete2Button_Click(null, null);
@@ -119,9 +119,9 @@ namespace DupeTrooper
 
                 // The .lnk is named after the second entry's full path with ".lnk" appended, and
                 // it points at the first entry.
-                IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)shell.CreateShortcut(p1Key.FullKey() + ".lnk");
+                IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)shell.CreateShortcut(second.FullKey() + ".lnk");
 
-                shortcut.TargetPath = p0Key.FullKey();
+                shortcut.TargetPath = first.FullKey();
 
                 shortcut.Save();
 
